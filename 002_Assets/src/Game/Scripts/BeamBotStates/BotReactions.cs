@@ -1,0 +1,7 @@
+namespace PhotonLink.BeamBotStates
+{
+	public enum BotReactions
+	{
+		botTap, colorFilter, colorShift, levelComplete, lightCore, lightExit, hintComplete
+	}
+}

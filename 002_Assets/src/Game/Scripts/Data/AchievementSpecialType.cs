@@ -1,0 +1,10 @@
+namespace PhotonLink.Data
+{
+	public enum AchievementSpecialType
+	{
+		RetryLevelAfterQuit,
+		BeamBotGiggle,
+		LeftoverModifiers,
+		SolvePack4Again
+	}
+}

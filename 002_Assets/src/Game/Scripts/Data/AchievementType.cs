@@ -1,0 +1,11 @@
+namespace PhotonLink.Data
+{
+	public enum AchievementType
+	{
+		Special,
+		CompleteLevel,
+		CompletePack,
+		LightActuatorTurnOn,
+		LightModifierTouch
+	}
+}

@@ -1,0 +1,7 @@
+namespace PhotonLink.Data
+{
+	public enum WaypointType
+	{
+		pathPoint, level
+	}
+}

@@ -1,0 +1,11 @@
+#region
+
+#endregion
+
+namespace PhotonLink.GridItems
+{
+	public enum GridItemOrientation
+	{
+		Rot0, Rot90, Rot180, Rot270
+	}
+}

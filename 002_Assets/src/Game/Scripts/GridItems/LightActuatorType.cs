@@ -1,0 +1,7 @@
+namespace PhotonLink.GridItems
+{
+	public enum LightActuatorType
+	{
+		Core, Switch
+	}
+}

@@ -1,0 +1,7 @@
+namespace PhotonLink.GridItems
+{
+	public enum LightModifierType
+	{
+		Reflector, BeamSplitter, LightFilter, LightShifter
+	}
+}

@@ -1,0 +1,19 @@
+#region
+
+#endregion
+
+namespace PhotonLink
+{
+	public enum LightPathDirection
+	{
+		None,
+
+		North,
+
+		East,
+
+		South,
+
+		West
+	}
+}

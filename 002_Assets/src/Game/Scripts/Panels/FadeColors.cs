@@ -1,0 +1,8 @@
+namespace PhotonLink.Panels
+{
+	public enum FadeColors
+	{
+		black,
+		white,
+	}
+}

@@ -1,0 +1,9 @@
+namespace PhotonLink.Panels
+{
+	public enum PanelAnimationProperty
+	{
+		scale,
+		x, y, xy,
+		alpha
+	}
+}

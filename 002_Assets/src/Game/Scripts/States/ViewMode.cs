@@ -1,0 +1,7 @@
+namespace PhotonLink.States
+{
+	public enum ViewMode
+	{
+		pack, level, endPack
+	}
+}

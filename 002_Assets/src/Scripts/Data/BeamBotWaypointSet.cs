@@ -1,0 +1,10 @@
+using System;
+
+namespace PhotonLink.Data
+{
+	[Serializable]
+	public class BeamBotWaypointSet
+	{
+		public BeamBotWaypoint[] wayPoints;
+	}
+}

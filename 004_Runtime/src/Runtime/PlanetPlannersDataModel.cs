@@ -1,0 +1,10 @@
+using System;
+
+namespace PlanetPlannersEmbeddedGameBridge.PlanetPlanners
+{
+    [Serializable]
+    public class PlanetPlannersSharedData
+    {
+        public int availableResearchTokens;
+    }
+}
