@@ -1,7 +1,5 @@
 using UnityEngine;
 using StemFramework;
-using StemFramework.State;
-using StemFramework.Tween;
 using StemFramework.Sound;
 using StemFramework.Analytics;
 using PhotonLink.Panels;

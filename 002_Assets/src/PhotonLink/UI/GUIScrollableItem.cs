@@ -22,7 +22,7 @@ namespace PhotonLink.UI
             _containerPRect.height = container.height;
         
             _containerPRect.horizontalAlignment = StemFramework.UI.PercentRect.HorizontalAlignment.Center;
-            _containerPRect.verticalAlignment = StemFramework.UI.PercentRect.VerticalAlignment.Center;
+            _containerPRect.verticalAlignment = StemFramework.UI.PercentRect.VerticalAlignment.Middle;
 
             _containerPRect.minX = _containerPRect.maxX = container.x;
             _containerPRect.minY = _containerPRect.maxY = container.y;

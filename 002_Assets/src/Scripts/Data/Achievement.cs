@@ -15,7 +15,7 @@ namespace PhotonLink.Data
 		public int						achievementDataID;
 		public AchievementType			type;
 		public AchievementSpecialType	specialType;
-		public EmbeddedGame.AchievementData	data;
+		public PlanetPlannersEmbeddedGameBridge.EmbeddedGame.AchievementData	data;
 		public int						levelNum;
 		public int						packNum;
 		public LightActuatorType		lightActuatorType;

@@ -8,7 +8,6 @@ using StemFramework.States;
 using StemFramework.Analytics;
 using StemFramework.Utils;
 using System.Collections.Generic;
-using StemFramework.Misc;
 using PlanetPlannersEmbeddedGameBridge;
 using PlanetPlannersEmbeddedGameBridge.EmbeddedGame;
 using PlanetPlannersEmbeddedGameBridge.PlanetPlanners;

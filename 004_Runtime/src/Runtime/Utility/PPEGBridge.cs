@@ -57,7 +57,8 @@ namespace PlanetPlannersEmbeddedGameBridge
     public enum PPEGBridgeType
     {
         iOS,
-        Android
+        Android,
+        FLASH_EMBEDDED_GAME
     }
     /// <summary>
     /// Singleton class

@@ -8,7 +8,6 @@ namespace PhotonLink.States
     using System.Collections;
 
     using StemFramework.Sound;
-    using SchellGames.Framework.InputManager;
     using SchellGames.Framework.Utility;
 
     class LevelSelectState : PhotonLinkState

@@ -2,7 +2,6 @@ using UnityEngine;
 using StemFramework.Sound;
 using System;
 using System.Collections.Generic;
-using PhotonLink.Geometry;
 using PhotonLink.Data;
 
 namespace PhotonLink.GridItems {

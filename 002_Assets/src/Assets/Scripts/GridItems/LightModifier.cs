@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using LanleVan.Framework;
 using StemFramework.Analytics;
 
 using PhotonLink.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LanleVan.Framework;
 using System.ComponentModel;
 using System.Reflection;
 using PhotonLink.Data;

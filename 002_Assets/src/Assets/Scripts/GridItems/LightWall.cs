@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PhotonLink.Geometry;
 using StemFramework.Sound;
 using PhotonLink.Data;
 

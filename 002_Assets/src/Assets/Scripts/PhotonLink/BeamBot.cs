@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using StemFramework.States;
-using PlanetPlanners;
-using StemFramework.Wig;
 using PhotonLink.Data;
 using PhotonLink.BeamBotStates;
 using SchellGames.Framework;

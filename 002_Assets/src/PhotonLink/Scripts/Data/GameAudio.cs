@@ -1,4 +1,3 @@
-using SchellGames.AudioMaster;
 using StemFramework.Sound;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using PhotonLink.GridItems;
 using PhotonLink.Data;
-using PhotonLink.Types;
 
 namespace PhotonLink
 {

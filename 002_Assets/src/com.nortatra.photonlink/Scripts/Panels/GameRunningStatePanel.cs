@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using PhotonLink.Gameplay;
-using PhotonLink.Managers;
 using PhotonLink.Data;
 using StemFramework.Analytics;
 using StemFramework.Sound;

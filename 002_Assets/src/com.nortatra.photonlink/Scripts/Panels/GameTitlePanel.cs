@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PhotonLink.Managers;
 using PhotonLink.Data;
 using StemFramework.Analytics;
 using StemFramework.Sound;

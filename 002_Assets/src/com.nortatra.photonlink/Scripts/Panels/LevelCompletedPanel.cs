@@ -1,6 +1,4 @@
 using UnityEngine;
-using PhotonLink.Gameplay;
-using PhotonLink.Managers;
 using PhotonLink.Data;
 using StemFramework.Analytics;
 using StemFramework.UI;

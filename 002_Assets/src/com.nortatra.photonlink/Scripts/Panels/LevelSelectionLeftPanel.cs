@@ -1,5 +1,3 @@
-using PhotonLink.Gameplay;
-using PhotonLink.Managers;
 using UnityEngine;
 using System.Collections;
 using StemFramework.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using VeldarixGSL;
 using VeldarixGSL.Events;
 using JsonFx.Json;
-using StemFramework.util;
 
 namespace StemFramework.Analytics {
 	public class AnalyticsManager {

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using StemFramework.States;
-using StemFramework.Data;
 using StemFramework.Sound;
-using StemFramework.Wig;
 
 using PhotonLink.Data;
 

@@ -1,0 +1,66 @@
+// Stand-in for the GSL SDK's analytics event logger (VeldarixGSL.Events): each logged event is
+// written as one line to the log instead of being sent to the analytics service.
+using System.Collections.Generic;
+using System.Text;
+
+namespace VeldarixGSL.Events
+{
+	public enum ActorType
+	{
+		USER
+	}
+
+	public enum ActionType
+	{
+		SETTINGS
+	}
+
+	public static class VeldarixEventLoggerFactory
+	{
+		private static readonly VeldarixEventLogger _logger = new VeldarixEventLogger();
+
+		public static VeldarixEventLogger getEventLogger()
+		{
+			return _logger;
+		}
+	}
+
+	public class VeldarixEventLogger
+	{
+		private string _actor;
+		private string _action;
+		private string _context;
+		private readonly List<KeyValuePair<string, string>> _states = new List<KeyValuePair<string, string>>();
+
+		public void setActor(ActorType actor)
+		{
+			_actor = actor.ToString();
+		}
+
+		public void setAction(ActionType action, string context)
+		{
+			_action = action.ToString();
+			_context = context;
+		}
+
+		public void addState(string name, string value)
+		{
+			_states.Add(new KeyValuePair<string, string>(name, value));
+		}
+
+		// Writes the event built so far and starts a new one.
+		public void log()
+		{
+			StringBuilder line = new StringBuilder("[Event] actor=" + _actor + " action=" + _action + " context=" + _context + " states={");
+			for (int i = 0; i < _states.Count; i++)
+			{
+				line.Append((i > 0 ? "," : "") + _states[i].Key + "=" + _states[i].Value);
+			}
+			UnityEngine.Debug.Log(line.Append("}").ToString());
+			_actor = null;
+			_action = null;
+			_context = null;
+			_states.Clear();
+		}
+	}
+}
