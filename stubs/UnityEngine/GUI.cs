@@ -151,7 +151,7 @@ namespace UnityEngine
 
 			public override string ToString()
 			{
-				string what = texture != null ? "texture " + texture : "\"" + text + "\"";
+				string what = texture != null ? (kind == "texture" ? "" : "texture ") + texture : "\"" + text + "\"";
 				return string.Format("{0} {1}{2}{3} at ({4:F0}, {5:F0}) rect ({6:F0}, {7:F0}, {8:F0}, {9:F0})", kind, what,
 					string.IsNullOrEmpty(style) ? "" : " [" + style + "]", enabled ? "" : " disabled",
 					ClickPoint.x, ClickPoint.y, rect.x, rect.y, rect.width, rect.height);

@@ -4,6 +4,7 @@ using System;
 
 namespace UnityEngine
 {
+	[Serializable]
 	public struct Vector2
 	{
 		public float x;
@@ -38,6 +39,7 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
+	[Serializable]
 	public struct Vector3
 	{
 		public float x;
@@ -101,6 +103,7 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
+	[Serializable]
 	public struct Quaternion
 	{
 		public float x;
@@ -255,6 +258,7 @@ namespace UnityEngine
 		public override string ToString() { return eulerAngles.ToString(); }
 	}
 
+	[Serializable]
 	public struct Color
 	{
 		public float r;
@@ -293,6 +297,7 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
+	[Serializable]
 	public struct Rect
 	{
 		public float x;
@@ -322,6 +327,7 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("(x:{0:F0}, y:{1:F0}, width:{2:F0}, height:{3:F0})", x, y, width, height); }
 	}
 
+	[Serializable]
 	public struct Bounds
 	{
 		public Vector3 center;
@@ -462,6 +468,7 @@ namespace UnityEngine
 		}
 	}
 
+	[Serializable]
 	public struct Keyframe
 	{
 		public float time;

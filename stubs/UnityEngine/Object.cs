@@ -72,6 +72,7 @@ namespace UnityEngine
 		{
 			ScriptableObject so = (ScriptableObject) Activator.CreateInstance(type, true);
 			so.name = "";
+			Fields.Fill(so);
 			Messages.Call(so, "Awake");
 			Messages.Call(so, "OnEnable");
 			return so;
@@ -164,6 +165,7 @@ namespace UnityEngine
 			Component c = (Component) Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			c.name = name;
+			Fields.Fill(c);
 			components.Add(c);
 			StandIn.ComponentAdded(c);
 			return c;

@@ -61,6 +61,33 @@ namespace UnityEngine
 				|| (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t));
 		}
 
+		// as Unity's serializer leaves them: no serialized string, array, list or plain class field is null
+		internal static void Fill(object target, int depth = 0)
+		{
+			foreach (FieldInfo f in Of(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType)
+				{
+					continue;
+				}
+				if (t == typeof(string))
+				{
+					f.SetValue(target, "");
+				}
+				else if (t.IsArray)
+				{
+					f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				}
+				else if (depth < 7)
+				{
+					object value = Activator.CreateInstance(t, true);
+					Fill(value, depth + 1);
+					f.SetValue(target, value);
+				}
+			}
+		}
+
 		internal static FieldInfo Named(Type type, string name)
 		{
 			return Of(type).Find(f => f.Name == name);
@@ -184,7 +211,7 @@ namespace UnityEngine
 				}
 				return copy;
 			}
-			if (t.IsValueType && Fields.Of(t).Count == 0)
+			if (t.IsValueType)
 			{
 				return v;
 			}
@@ -265,6 +292,7 @@ namespace UnityEngine
 				foreach (KeyValuePair<object, JObject> p in _pending)
 				{
 					Populate(p.Key, p.Value);
+					Fields.Fill(p.Key);
 				}
 				return _root;
 			}
@@ -274,6 +302,7 @@ namespace UnityEngine
 				ScriptableObject so = (ScriptableObject) Activator.CreateInstance(t, true);
 				so.name = Path.GetFileName(_path);
 				Populate(so, json);
+				Fields.Fill(so);
 				Messages.Call(so, "OnEnable");
 				return so;
 			}
@@ -427,6 +456,7 @@ namespace UnityEngine
 			}
 			object obj = Activator.CreateInstance(t, true);
 			Populate(obj, (JObject) tok);
+			Fields.Fill(obj);
 			return obj;
 		}
 

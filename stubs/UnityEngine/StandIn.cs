@@ -22,14 +22,7 @@ namespace UnityEngine
 		// Clears the scene and every piece of engine state, for a new scene or a new test.
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray())
-			{
-				go.destroyed = true;
-				foreach (Component c in go.components)
-				{
-					c.destroyed = true;
-				}
-			}
+			DestroyAll();
 			objects.Clear();
 			_behaviours.Clear();
 			_coroutines.Clear();
@@ -118,6 +111,19 @@ namespace UnityEngine
 				Messages.Call(b, "OnApplicationQuit");
 			}
 			PlayerPrefs.Save();
+			DestroyAll();
+		}
+
+		// the end of a scene: every object destroyed, with OnDisable and OnDestroy
+		static void DestroyAll()
+		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go.transform.parent == null)
+				{
+					DestroyNow(go);
+				}
+			}
 		}
 
 		public static void Pause(bool paused)

@@ -18,6 +18,18 @@ namespace StemFramework.Analytics {
 		}
 		
 		public void LogEvent( AnalyticsEvent aEvent ) {
+			if( aEvent.disable ) {
+				return;
+			}
+			VeldarixEventLogger eventLogger = VeldarixEventLoggerFactory.getEventLogger();
+			eventLogger.setActor( aEvent.actorType );
+			eventLogger.setAction( aEvent.actionType, aEvent.actionName );
+			if( aEvent.states != null ) {
+				foreach( AnalyticsEventState state in aEvent.states ) {
+					eventLogger.addState( state.name, state.value );
+				}
+			}
+			eventLogger.log();
 		}
 
 		public void Dispose() {

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using PhotonLink.Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PhotonLink.Tests
+{
+	// A scene as the Player builds it, in a fresh persistent-data folder, with its log captured.
+	public class Harness : IDisposable
+	{
+		readonly StringWriter _log = new StringWriter();
+		readonly TextWriter _stdout = Console.Out;
+
+		public string DataFolder { get; private set; }
+
+		public Harness(string[] scene, string dataFolder = null)
+		{
+			string root = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "PhotonLink.sln")))
+			{
+				root = Path.GetDirectoryName(root);
+			}
+			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(root, "Assets"));
+			DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("photonlink").FullName;
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataFolder);
+			Console.SetOut(_log);
+			Scenes.Reset();
+			Scenes.Build(scene);
+			StandIn.Frames(1);
+		}
+
+		public static Harness Game(string dataFolder = null) { return new Harness(Scenes.Game, dataFolder); }
+
+		// the same scene started again on the same saved data
+		public Harness Restart()
+		{
+			Dispose();
+			return new Harness(Scenes.Game, DataFolder);
+		}
+
+		public string Log { get { return _log.ToString(); } }
+
+		public void Run(params string[] commands)
+		{
+			foreach (string c in commands)
+			{
+				Commands.Execute(c);
+			}
+		}
+
+		public void Seconds(float s) { StandIn.Seconds(s); }
+
+		public GUI.Drawn Control(string text)
+		{
+			return StandIn.DrawnControls.LastOrDefault(d => d.text == text);
+		}
+
+		public void Click(string text)
+		{
+			GUI.Drawn d = Control(text);
+			Assert.True(d != null, "no control \"" + text + "\" on screen:\n" + StandIn.Screenshot());
+			Run(string.Format("click {0:F0} {1:F0}", d.ClickPoint.x, d.ClickPoint.y));
+		}
+
+		public void Dispose()
+		{
+			Application.Quit();
+			Console.SetOut(_stdout);
+		}
+	}
+}
