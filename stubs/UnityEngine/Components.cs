@@ -586,8 +586,15 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			Stop();
-			s.time = s.speed < 0f ? s.length : 0f;
+			_queue.Clear();
+			foreach (AnimationState other in States.Values)
+			{
+				if (other != s)
+				{
+					other.playing = false;
+					other.time = 0f;
+				}
+			}
 			s.playing = true;
 			return true;
 		}
@@ -662,8 +669,9 @@ namespace UnityEngine
 				bool past = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
 				if (past && s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.PingPong && s.wrapMode != WrapMode.ClampForever)
 				{
+					// a clip that does not loop is stopped and rewound when it ends
 					s.playing = false;
-					s.time = s.speed >= 0f ? s.length : 0f;
+					s.time = 0f;
 					ended = true;
 				}
 				else if (past && s.wrapMode == WrapMode.Loop && s.length > 0f)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using PhotonLink.Player;
 using UnityEngine;
 using Xunit;
@@ -56,7 +57,7 @@ namespace PhotonLink.Tests
 
 		public GUI.Drawn Control(string text)
 		{
-			return StandIn.DrawnControls.LastOrDefault(d => d.text == text);
+			return StandIn.DrawnControls.LastOrDefault(d => d.text == text || d.texture == text);
 		}
 
 		public void Click(string text)
@@ -64,6 +65,38 @@ namespace PhotonLink.Tests
 			GUI.Drawn d = Control(text);
 			Assert.True(d != null, "no control \"" + text + "\" on screen:\n" + StandIn.Screenshot());
 			Run(string.Format("click {0:F0} {1:F0}", d.ClickPoint.x, d.ClickPoint.y));
+		}
+
+		// the screen point of the n-th visible object whose path and look contain the text
+		public Vector2 At(string text, int n = 0)
+		{
+			string line = StandIn.VisibleObjects().Where(l => l.Contains(text)).Skip(n).FirstOrDefault();
+			Assert.True(line != null, "no object \"" + text + "\" on screen:\n" + StandIn.Screenshot());
+			Match m = Regex.Match(line, @" at \((-?\d+), (-?\d+)\)$");
+			return new Vector2(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value));
+		}
+
+		public void Tap(string text, int n = 0)
+		{
+			Vector2 p = At(text, n);
+			Run("click " + p.x + " " + p.y);
+		}
+
+		// from the title through the pack view and the level view into a level, as a player taps
+		public void EnterLevel(int pack, int levelInPack)
+		{
+			Seconds(1);
+			Click("Play");
+			Seconds(1.5f);
+			for (int i = 0; i < pack; i++)
+			{
+				Run("drag 700 300 200 300");
+				Seconds(1.5f);
+			}
+			Tap("Pack Cluster " + pack + "/packStar");
+			Seconds(1.5f);
+			Tap("levelMarker", levelInPack);
+			Seconds(4);
 		}
 
 		public void Dispose()

@@ -106,7 +106,7 @@ namespace PhotonLink.UI
             for (int i = 0; i < _planets.Count; i++)
             {
                 GameObject planet = _planets[i];
-                LevelData ld = GameAssetData.Instance.gameLevelData.levels[lp.levels[i].levelNumber];
+                LevelData ld = LevelOrganizer.Instance.GetLevelData(lp.levels[i].levelNumber);
 
                 if (ld.levelChallengeSet != null)
                 {

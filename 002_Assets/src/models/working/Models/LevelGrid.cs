@@ -155,7 +155,7 @@ namespace PhotonLink
                 ResetGrid();
             }
 
-            string jsonString = GameAssetData.Instance.gameLevelData.levels[GameManager.Instance.CurrentLevelIndex].gridData.text;
+            string jsonString = GameManager.Instance.CurrentLevel.gridData.text;
             string[] rows = jsonString.Split('\n');
             
             _rowCount = rows.Length;
