@@ -737,6 +737,23 @@ namespace UnityEngine
 		}
 	}
 
+	// legacy particle animator: with autodestruct, the object goes once its particle system has played and stopped
+	public class ParticleAnimator : Component
+	{
+		public bool autodestruct;
+		bool _played;
+
+		internal override void EngineUpdate()
+		{
+			ParticleSystem ps = GetComponent<ParticleSystem>();
+			_played |= ps != null && ps.isPlaying;
+			if (autodestruct && _played && !ps.isPlaying)
+			{
+				Destroy(gameObject);
+			}
+		}
+	}
+
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
