@@ -130,6 +130,10 @@ namespace PhotonLink.IO {
         }
 
         void OnGUI() {
+            if (enableTouchMarker && ActiveTouchCount > 0) {
+                _touchMarkerRect.center = new Vector2(TouchPosition.x, Screen.height - TouchPosition.y);
+                GUI.DrawTexture(_touchMarkerRect, touchMarker);
+            }
         }
 
         public void SetTouchBeganHandler(TouchHandler touchBeganHandler) {

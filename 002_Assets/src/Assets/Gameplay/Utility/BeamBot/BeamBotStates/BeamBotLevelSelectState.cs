@@ -80,7 +80,7 @@ namespace PhotonLink.BeamBotStates
 
 				_curEuler = GetLookDirection(_path[x], _path[x + direction]);
 
-				if(x + 2 * direction < _path.Count)
+				if(x + 2 * direction < _path.Count && x + 2 * direction >= 0)
 				{
 					_nextEuler = GetLookDirection(_path[x + direction], _path[x + 2 * direction]);
 				}
