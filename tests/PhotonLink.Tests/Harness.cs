@@ -85,6 +85,13 @@ namespace PhotonLink.Tests
 		// from the title through the pack view and the level view into a level, as a player taps
 		public void EnterLevel(int pack, int levelInPack)
 		{
+			EnterPack(pack);
+			Tap("levelMarker", levelInPack);
+			Seconds(4);
+		}
+
+		public void EnterPack(int pack)
+		{
 			Seconds(1);
 			Click("Play");
 			Seconds(1.5f);
@@ -95,8 +102,6 @@ namespace PhotonLink.Tests
 			}
 			Tap("Pack Cluster " + pack + "/packStar");
 			Seconds(1.5f);
-			Tap("levelMarker", levelInPack);
-			Seconds(4);
 		}
 
 		public void Dispose()
