@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIUtility, Event, GUIStyle, GUISkin, GUIContent):
 // OnGUI runs once for Layout, once for each input event of the frame and once for Repaint; controls hit-test
-// the mouse in their rect (groups and windows offset their contents) and each control drawn in Repaint is
-// recorded for the host's screen dump. No pixels are drawn.
+// the mouse in their rect (groups and windows offset and clip their contents) and each control drawn in Repaint
+// is recorded for the host's screen dump. No pixels are drawn.
 using System;
 using System.Collections.Generic;
 
@@ -199,7 +199,8 @@ namespace UnityEngine
 			_modalShown = _modalThisFrame;
 			foreach (Input.HostEvent he in Input.frameEvents)
 			{
-				Event e = new Event { type = he.kind, button = he.button, keyCode = he.key, character = he.character, delta = new Vector2(0f, he.scroll), rawMousePosition = MouseGui() };
+				// as in Unity, a wheel event's delta runs opposite to the "Mouse ScrollWheel" axis
+				Event e = new Event { type = he.kind, button = he.button, keyCode = he.key, character = he.character, delta = new Vector2(0f, -he.scroll), rawMousePosition = MouseGui() };
 				Pass(e, frontToBack);
 				if (he.kind == EventType.MouseUp)
 				{
@@ -286,7 +287,9 @@ namespace UnityEngine
 
 		static void Record(string kind, Rect r, string text, Texture image, GUIStyle style)
 		{
-			if (Event.current != null && Event.current.type == EventType.Repaint)
+			// a group clips what lies wholly outside it
+			bool shown = _groups.Count == 0 || new Rect(Vector2.zero, _groups.Peek().size).Overlaps(r);
+			if (Event.current != null && Event.current.type == EventType.Repaint && shown)
 			{
 				_drawing.Add(new Drawn
 				{
@@ -411,6 +414,7 @@ namespace UnityEngine
 			Record("textfield", r, text, null, null);
 			if (e.type == EventType.MouseDown && Hit(r))
 			{
+				GUIUtility.hotControl = id;
 				GUIUtility.keyboardControl = id;
 				e.Use();
 			}
@@ -489,13 +493,29 @@ namespace UnityEngine
 		public static void BeginVertical(params GUILayoutOption[] options) { Open(false); }
 		public static void EndVertical() { Close(); }
 
+		// the view fills the rest of the screen and clips its contents; the wheel over it scrolls them
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
 		{
-			Open(false);
-			_areas.Peek().cursor -= scrollPosition;
+			Vector2 at = _areas.Peek().cursor;
+			Rect view = new Rect(at.x, at.y, Screen.width - at.x, Screen.height - at.y);
+			Event e = Event.current;
+			if (e.type == EventType.ScrollWheel && view.Contains(e.mousePosition))
+			{
+				scrollPosition.y = Math.Max(0f, scrollPosition.y + e.delta.y * 20f);
+				e.Use();
+			}
+			GUI.BeginGroup(view);
+			_areas.Push(new Area { start = -scrollPosition, cursor = -scrollPosition });
 			return scrollPosition;
 		}
-		public static void EndScrollView() { Close(); }
+
+		public static void EndScrollView()
+		{
+			_areas.Pop();
+			GUI.EndGroup();
+			Vector2 at = _areas.Peek().cursor;
+			Next(Screen.width - at.x, Screen.height - at.y);
+		}
 
 		static void Open(bool horizontal)
 		{

@@ -232,7 +232,8 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			Object found;
-			if (_loaded.TryGetValue(path, out found))
+			// a text file is read afresh, as the Unity editor reimports a file changed on disk
+			if (_loaded.TryGetValue(path, out found) && !(found is TextAsset))
 			{
 				return found;
 			}
