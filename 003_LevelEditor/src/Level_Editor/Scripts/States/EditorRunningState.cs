@@ -91,7 +91,7 @@ namespace PhotonLinkLevelEditor.States
                 }
             }
 
-            if (Input.GetMouseButtonUp(0))
+            if (Input.GetMouseButtonUp(0) && GUIUtility.hotControl == 0)
             {
                 if (_isDragging)
                 {
