@@ -14,17 +14,26 @@ namespace PhotonLink.Tests
 	{
 		readonly StringWriter _log = new StringWriter();
 		readonly TextWriter _stdout = Console.Out;
+		readonly string _workingFolder = Directory.GetCurrentDirectory();
 
 		public string DataFolder { get; private set; }
 
-		public Harness(string[] scene, string dataFolder = null)
+		static string Root
 		{
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "PhotonLink.sln")))
+			get
 			{
-				root = Path.GetDirectoryName(root);
+				string root = AppContext.BaseDirectory;
+				while (!File.Exists(Path.Combine(root, "PhotonLink.sln")))
+				{
+					root = Path.GetDirectoryName(root);
+				}
+				return root;
 			}
-			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(root, "Assets"));
+		}
+
+		public Harness(string[] scene, string dataFolder = null, string assets = null)
+		{
+			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets ?? Path.Combine(Root, "Assets"));
 			DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("photonlink").FullName;
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataFolder);
 			Console.SetOut(_log);
@@ -34,6 +43,22 @@ namespace PhotonLink.Tests
 		}
 
 		public static Harness Game(string dataFolder = null) { return new Harness(Scenes.Game, dataFolder); }
+
+		// The level editor in a temp working folder holding a copy of Assets (the editor lists and saves the
+		// levels there), with the level "sample" added.
+		public static Harness Editor(string sampleLevel)
+		{
+			string work = Directory.CreateTempSubdirectory("photonlink").FullName, assets = Path.Combine(Root, "Assets");
+			foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(work, "Assets", Path.GetRelativePath(assets, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			File.WriteAllText(Path.Combine(work, "Assets/Resources/Data/Levels/sample.txt"), sampleLevel);
+			Directory.SetCurrentDirectory(work);
+			return new Harness(Scenes.Editor, Path.Combine(work, "persistent"), Path.Combine(work, "Assets"));
+		}
 
 		// the same scene started again on the same saved data
 		public Harness Restart()
@@ -70,6 +95,7 @@ namespace PhotonLink.Tests
 		{
 			Application.Quit();
 			Console.SetOut(_stdout);
+			Directory.SetCurrentDirectory(_workingFolder);
 		}
 	}
 }
