@@ -54,7 +54,14 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { StandIn.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object[] FindObjectsOfType(Type type) { return StandIn.FindObjectsOfType(type).ToArray(); }
+		// as in Unity, the array's element type is the type asked for
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = StandIn.FindObjectsOfType(type);
+			Object[] array = (Object[]) Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return StandIn.FindObjectsOfType(typeof(T)).ConvertAll(o => (T) o).ToArray(); }
 		public static Object FindObjectOfType(Type type)
 		{

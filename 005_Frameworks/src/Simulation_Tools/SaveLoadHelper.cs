@@ -60,6 +60,7 @@ namespace StemFramework.Utils
 			string jsonString = JsonWriter.Serialize(obj);
 			try
 			{
+				Directory.CreateDirectory(UserDirectory);
 				File.WriteAllText(UserDirectory + "/" + filename, jsonString);
 			}
 			catch(Exception exc)
