@@ -118,6 +118,7 @@ namespace StemFramework.UI
 		public void SetTutorialTextures (Texture[] textures)
 		{
 			tutorialTextures = textures;
+			_tutorialIndex = 0;
 		}
 		
 		public void SetButtonClickedCallback(OnButtonClickedCallback callback)
