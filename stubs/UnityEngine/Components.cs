@@ -511,8 +511,22 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public AnimationClip[] clips = new AnimationClip[0];
 		public bool playAutomatically = true;
-		public WrapMode wrapMode;
+		[SerializeField] WrapMode m_WrapMode;
 		Dictionary<string, AnimationState> _states;
+
+		// as in Unity, the component's wrap mode is handed to every state
+		public WrapMode wrapMode
+		{
+			get { return m_WrapMode; }
+			set
+			{
+				m_WrapMode = value;
+				foreach (AnimationState s in States.Values)
+				{
+					s.wrapMode = value;
+				}
+			}
+		}
 		readonly List<AnimationState> _queue = new List<AnimationState>();
 
 		Dictionary<string, AnimationState> States

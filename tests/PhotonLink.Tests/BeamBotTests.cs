@@ -43,17 +43,17 @@ namespace PhotonLink.Tests
 				Assert.True(In(typeof(BeamBotIdleState)));
 				Assert.DoesNotContain("tutorialFirstLight", StandIn.Screenshot());
 
-				game.Tap("BeamBot/beamBot material");
+				game.Tap("object BeamBot material");
 				Assert.True(In(typeof(BeamBotTapState)));
 				Assert.Contains("tutorialHook/tutorialFirstLight(Clone)", StandIn.Screenshot());
 
 				game.Seconds(60);
 				Assert.True(In(typeof(BeamBotAbandonedState)));
-				Assert.Contains("beamBot/sleepingFace material", StandIn.Screenshot());
+				Assert.Contains("BeamBot/sleepingFace material", StandIn.Screenshot());
 				game.Run("click 512 336");
 				game.Seconds(1.5f);
 				Assert.True(In(typeof(BeamBotIdleState)));
-				Assert.Contains("beamBot/idleFace material", StandIn.Screenshot());
+				Assert.Contains("BeamBot/idleFace material", StandIn.Screenshot());
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace PhotonLink.Tests
 				game.Run("console unlockalllevels");
 				game.EnterLevel(0, 1);
 				game.Seconds(2);
-				game.Tap("BeamBot/beamBot material");
+				game.Tap("object BeamBot material");
 				Assert.True(In(typeof(BeamBotTapState)));
 				Assert.True(BeamBot.Instance.beamBotAnimation.IsPlaying("tap"));
 				Assert.DoesNotContain("tutorialHook/", StandIn.Screenshot());
@@ -77,7 +77,7 @@ namespace PhotonLink.Tests
 				game.Seconds(1);
 				Assert.Contains("tile20/lightExit(Clone) material exitOnWhite", StandIn.Screenshot());
 				Assert.True(In(typeof(BeamBotExcitedState)));
-				Assert.Contains("beamBot/excitedFace material", StandIn.Screenshot());
+				Assert.Contains("BeamBot/excitedFace material", StandIn.Screenshot());
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using PhotonLink.Player;
 using PhotonLinkLevelEditor;
 using PhotonLinkLevelEditor.Data;
 using UnityEngine;
@@ -151,6 +152,31 @@ namespace PhotonLink.Tests
 					Assert.Equal(variants, seen.Count);
 				}
 				Assert.DoesNotContain("Exception", editor.Log);
+			}
+		}
+
+		[Fact]
+		public void ALevelSavedByTheEditorLoadsInTheGameWithTheSameItems()
+		{
+			using (Harness editor = Harness.Editor("-1"))
+			{
+				Edit(editor, "1");
+				Place(editor, "Reflector", 1, 1);
+				Place(editor, "Light Core", 1, 0);
+				editor.Click("Save");
+				Assert.Equal("1,-1,-1\n200,300,-1\n-1,-1,100", Codes());
+
+				using (Harness game = new Harness(Scenes.Game, null, Application.dataPath))
+				{
+					game.EnterLevel(0, 0);
+					PhotonLink.LevelGrid grid = GameManager.Instance.levelGrid.GetComponent<PhotonLink.LevelGrid>();
+					System.Func<int, int, GameObject> item = (r, c) => grid.GetTile(r, c).GetComponent<GridTile>().GridItem;
+					Assert.Equal(GridItems.GridItemOrientation.Rot0, item(1, 1).GetComponent<GridItems.ReflectivePrism>().Orientation);
+					Assert.Equal(PhotonType.White, item(1, 0).GetComponent<GridItems.LightCore>().activationPhotonType);
+					Assert.NotNull(item(2, 0).GetComponent<GridItems.LightExit>());
+					Assert.NotNull(item(0, 2).GetComponent<GridItems.LightSource>());
+					Assert.Equal(5, grid.GetGridItems().Count(t => t.GetComponent<GridTile>().Vacant));
+				}
 			}
 		}
 	}
