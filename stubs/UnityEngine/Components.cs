@@ -50,7 +50,6 @@ namespace UnityEngine
 
 		public Color color { get; set; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
 		public Texture GetTexture(string property)
 		{
@@ -78,7 +77,6 @@ namespace UnityEngine
 		[SerializeField] Mesh m_Mesh;
 
 		public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh()); } set { m_Mesh = value; } }
-		public Mesh sharedMesh { get { return mesh; } set { m_Mesh = value; } }
 	}
 
 	// A renderer's box: a unit box through the transform unless sized.
@@ -91,7 +89,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
 		{
@@ -121,7 +118,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials { get { return (Material[]) m_Materials.Clone(); } set { m_Materials = (Material[]) value.Clone(); } }
 		public Material[] materials
 		{
 			get
@@ -164,7 +160,6 @@ namespace UnityEngine
 		[SerializeField] bool m_Enabled = true;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
 		internal virtual bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
@@ -292,7 +287,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 
 		[Obsolete("use nearClipPlane")]
@@ -656,14 +650,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddClip(AnimationClip c, string name)
-		{
-			c.name = name;
-			States[name] = new AnimationState(c, wrapMode);
-		}
-
-		public int GetClipCount() { return States.Count; }
-
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(States.Values).GetEnumerator(); }
 
 		internal override void EngineUpdate()
@@ -716,7 +702,6 @@ namespace UnityEngine
 		float _time;
 
 		public bool isPlaying { get { return _playing; } }
-		public bool isStopped { get { return !_playing; } }
 		public int particleCount { get; private set; }
 
 		public void Play()
@@ -774,7 +759,6 @@ namespace UnityEngine
 		public int particleCount { get; private set; }
 
 		public void Emit() { particleCount++; }
-		public void ClearParticles() { particleCount = 0; }
 
 		internal override void EngineUpdate()
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return frameStep; } }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return _timeScale; } set { _timeScale = value; } }
@@ -70,9 +69,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -256,10 +253,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return HasKey(key) ? System.Convert.ToString(Values[key]) : defaultValue; }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		static void Set(string key, object value)
 		{
@@ -288,9 +281,5 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { StandIn.LogException(e); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 }

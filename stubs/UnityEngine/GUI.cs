@@ -41,8 +41,6 @@ namespace UnityEngine
 		public char character { get; internal set; }
 		public Vector2 delta { get; internal set; }
 		public Vector2 mousePosition { get { return GUI.ToLocal(rawMousePosition); } set { rawMousePosition = GUI.ToScreen(value); } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 
 		public void Use() { type = EventType.Used; }
 	}
@@ -93,7 +91,6 @@ namespace UnityEngine
 			return Array.Find(customStyles, s => s != null && s.name == styleName);
 		}
 
-		public GUIStyle GetStyle(string styleName) { return FindStyle(styleName) ?? GUIStyle.none; }
 	}
 
 	public class GUIContent
@@ -119,19 +116,11 @@ namespace UnityEngine
 		public static int hotControl { get; set; }
 		public static int keyboardControl { get; set; }
 
-		public static int GetControlID(FocusType focus) { return GUI.NextId(); }
-
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
 		{
 			GUI.scale = Vector2.Scale(GUI.scale, scale);
 			GUI.pivot = pivot;
 		}
-	}
-
-	public enum FocusType
-	{
-		Passive,
-		Keyboard
 	}
 
 	public static class GUI

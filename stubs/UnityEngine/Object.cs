@@ -51,7 +51,6 @@ namespace UnityEngine
 				StandIn.QueueDestroy(obj, Time.time + t);
 			}
 		}
-		public static void DestroyImmediate(Object obj) { StandIn.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
 		// as in Unity, the array's element type is the type asked for
@@ -164,8 +163,6 @@ namespace UnityEngine
 		}
 
 		internal void SetActiveRaw(bool value) { _activeSelf = value; }
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type)
 		{
@@ -293,7 +290,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) { return StandIn.Find(name); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
@@ -346,7 +342,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
@@ -389,9 +384,6 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { value };
 			return StartCoroutine((IEnumerator) m.Invoke(this, args));
 		}
-		public void StopCoroutine(Coroutine routine) { StandIn.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { StandIn.StopCoroutines(this, c => c.Started(routine)); }
-		public void StopCoroutine(string methodName) { StandIn.StopCoroutines(this, c => c.method == methodName); }
 		public void StopAllCoroutines() { StandIn.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
@@ -401,7 +393,6 @@ namespace UnityEngine
 			Messages.Send(this, methodName, null);
 		}
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -473,8 +464,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -489,19 +478,9 @@ namespace UnityEngine
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 t) { position += rotation * t; }
 		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
 		public void LookAt(Vector3 target, Vector3 worldUp)
@@ -524,19 +503,6 @@ namespace UnityEngine
 				}
 			}
 			return t;
-		}
-		public Transform FindChild(string name) { return Find(name); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -586,7 +552,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly string method;
 		internal float waitUntil;
 		internal int resumeFrame;
 		internal bool endOfFrame;
@@ -598,11 +563,7 @@ namespace UnityEngine
 		{
 			this.owner = owner;
 			stack.Push(routine);
-			string typeName = routine.GetType().Name;
-			method = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
 		}
-
-		internal bool Started(IEnumerator routine) { return stack.Contains(routine); }
 
 		internal bool Ready
 		{
