@@ -45,15 +45,21 @@ namespace PhotonLink.Tests
 		}
 
 		[Fact]
-		public void LevelViewShowsLocksAndLoadsOnlyUnlockedLevels()
+		public void LevelViewPansShowsLocksAndLoadsOnlyUnlockedLevels()
 		{
 			using (Harness game = Harness.Game())
 			{
-				game.EnterLevel(0, 1);
-				Assert.IsType<LevelSelectState>(GameManager.Instance.GetCurrentState());
+				game.EnterPack(0);
 				Assert.Contains("lockedLevel text \"2\"", StandIn.Screenshot());
 				Assert.Contains("levelMarker(Clone) material powerLocked", StandIn.Screenshot());
 
+				game.Run("drag 900 300 100 300");
+				Assert.Equal(512, game.At("lockedLevel text \"3\"").x);
+				game.Run("click 512 384");
+				game.Seconds(4);
+				Assert.IsType<LevelSelectState>(GameManager.Instance.GetCurrentState());
+
+				game.Run("drag 100 300 900 300");
 				game.Tap("levelMarker", 0);
 				game.Seconds(4);
 				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
