@@ -62,8 +62,6 @@ namespace PhotonLink.Tests
 		{
 			using (Harness game = Harness.Game())
 			{
-				// Two Ways with a red core that its white light never lights: the exits light, the level stays open
-				GameAssetData.Instance.gameLevelData.levels[1].gridData = new TextAsset("1,-1,-1,-1,1\n-1,-1,-1,-1,-1\n101,-1,303,-1,201");
 				game.Run("console unlockalllevels");
 				game.EnterLevel(0, 1);
 				game.Seconds(2);

@@ -82,7 +82,7 @@ namespace PhotonLink.Tests
 				Assert.NotNull(Grid.GetTile(0, 0).GetComponent<GridTile>().GridItem.GetComponent<LightSource>());
 				Assert.True(Grid.GetTile(0, 2).GetComponent<GridTile>().GridItem.GetComponent<ReflectivePrism>().Static);
 				Assert.NotNull(Grid.GetTile(2, 0).GetComponent<GridTile>().GridItem.GetComponent<LightExit>());
-				Assert.NotNull(Grid.GetTile(2, 4).GetComponent<GridTile>().GridItem.GetComponent<LightExit>());
+				Assert.NotNull(Grid.GetTile(2, 4).GetComponent<GridTile>().GridItem.GetComponent<LightCore>());
 				Assert.True(Grid.GetTile(1, 1).GetComponent<GridTile>().Vacant);
 
 				Assert.NotNull(game.Control("Two Ways"));

@@ -46,7 +46,8 @@ namespace PhotonLink.Tests
 				Solve(game, "drag 128 528 608 432");
 				game.Tap("levelMarker", 1);
 				game.Seconds(4);
-				Solve(game, "drag 128 432 608 432");
+				game.Run("drag 128 432 608 432");
+				Solve(game, "drag 128 336 704 432");
 				game.Tap("levelMarker", 1);
 				game.Seconds(4);
 				game.Run("drag 128 336 512 336");
