@@ -16,11 +16,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public Texture2D() { }
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
@@ -234,21 +229,13 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			RaycastHit[] hits = RaycastAll(ray, maxDistance);
 			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray, out hitInfo, maxDistance); }
-		public static bool Raycast(Ray ray, float maxDistance)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, maxDistance);
-		}
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity); }
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
@@ -585,7 +572,6 @@ namespace UnityEngine
 		}
 
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode)
 		{
@@ -608,7 +594,6 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
 
 		public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers); }
@@ -711,7 +696,6 @@ namespace UnityEngine
 		}
 		public void Stop() { _playing = false; }
 		public void Clear() { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
 
 		internal override void EngineUpdate()
 		{
@@ -772,7 +756,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		public static AssetBundle LoadFromFile(string path) { throw new NotImplementedException("AssetBundle.LoadFromFile"); }
-		public Object LoadAsset(string name) { throw new NotImplementedException("AssetBundle.LoadAsset"); }
 		public T LoadAsset<T>(string name) where T : Object { throw new NotImplementedException("AssetBundle.LoadAsset"); }
 		public void Unload(bool unloadAllLoadedObjects) { throw new NotImplementedException("AssetBundle.Unload"); }
 	}

@@ -248,10 +248,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return HasKey(key) ? System.Convert.ToSingle(Values[key]) : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return HasKey(key) ? System.Convert.ToInt32(Values[key]) : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return HasKey(key) ? System.Convert.ToString(Values[key]) : defaultValue; }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 
 		static void Set(string key, object value)
@@ -277,9 +273,7 @@ namespace UnityEngine
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { StandIn.LogException(e); }
 	}
 }

@@ -53,11 +53,6 @@ namespace UnityEngine
 
 		public GUIStyle() { }
 		public GUIStyle(string name) { this.name = name; }
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			fontSize = other.fontSize;
-		}
 
 		public static GUIStyle none { get { return new GUIStyle(""); } }
 
@@ -99,14 +94,8 @@ namespace UnityEngine
 		public Texture image;
 		public string tooltip = "";
 
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image)
-		{
-			this.text = text;
-			this.image = image;
-		}
 
 		public static GUIContent none { get { return new GUIContent(""); } }
 	}
@@ -295,15 +284,10 @@ namespace UnityEngine
 		public static void Label(Rect r, string text) { Label(r, new GUIContent(text), skin != null ? skin.label : null); }
 		public static void Label(Rect r, string text, GUIStyle style) { Label(r, new GUIContent(text), style); }
 		public static void Label(Rect r, Texture image) { Label(r, new GUIContent(image), null); }
-		public static void Label(Rect r, Texture image, GUIStyle style) { Label(r, new GUIContent(image), style); }
-		public static void Label(Rect r, GUIContent content) { Label(r, content, null); }
 		public static void Label(Rect r, GUIContent content, GUIStyle style) { Record("label", r, content.text, content.image, style); }
 
-		public static void Box(Rect r, string text) { Box(r, new GUIContent(text), skin != null ? skin.box : null); }
 		public static void Box(Rect r, string text, GUIStyle style) { Box(r, new GUIContent(text), style); }
-		public static void Box(Rect r, Texture image) { Box(r, new GUIContent(image), null); }
 		public static void Box(Rect r, Texture image, GUIStyle style) { Box(r, new GUIContent(image), style); }
-		public static void Box(Rect r, GUIContent content) { Box(r, content, null); }
 		public static void Box(Rect r, GUIContent content, GUIStyle style) { Record("box", r, content.text, content.image, style); }
 
 		public static void DrawTexture(Rect r, Texture image) { DrawTexture(r, image, ScaleMode.StretchToFill); }
@@ -365,7 +349,6 @@ namespace UnityEngine
 		}
 
 		public static void BeginGroup(Rect r) { BeginGroup(r, GUIContent.none, null); }
-		public static void BeginGroup(Rect r, GUIStyle style) { BeginGroup(r, GUIContent.none, style); }
 		public static void BeginGroup(Rect r, string text, GUIStyle style) { BeginGroup(r, new GUIContent(text), style); }
 		public static void BeginGroup(Rect r, GUIContent content, GUIStyle style)
 		{
