@@ -126,14 +126,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Pause(bool paused)
-		{
-			foreach (Behaviour b in _behaviours.ToArray())
-			{
-				Messages.Call(b, "OnApplicationPause", paused);
-			}
-		}
-
 		// input from the host, taking effect in the next frame
 		public static void MouseDown(float x, float y, int button = 0) { Input.Queue(new Input.HostEvent { kind = EventType.MouseDown, position = new Vector2(x, y), button = button }); }
 		public static void MouseUp(float x, float y, int button = 0) { Input.Queue(new Input.HostEvent { kind = EventType.MouseUp, position = new Vector2(x, y), button = button }); }
