@@ -11,7 +11,7 @@ namespace PhotonLink.Player
 	public static class Scenes
 	{
 		// the objects of the game's scene, each from its prefab under Assets/Resources/Scene
-		public static readonly string[] Game = { "MainCamera", "InputManager", "SoundManager", "LightPool", "GameManager", "BeamBot", "BackPress" };
+		public static readonly string[] Game = { "GSLWrapper", "MainCamera", "InputManager", "SoundManager", "LightPool", "GameManager", "BeamBot", "BackPress" };
 		public static readonly string[] Editor = { "EditorCamera", "InputController", "LevelEditorManager" };
 
 		// A fresh start: the engine cleared and every singleton of the game dropped, as in a new process.
@@ -39,7 +39,7 @@ namespace PhotonLink.Player
 				{
 					throw new ArgumentException("No scene object prefab Scene/" + name);
 				}
-				UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+				StandIn.Place(prefab);
 			}
 		}
 	}

@@ -1,7 +1,8 @@
 // Stand-in for the managed types of the GSL SDK (native iOS login/storage/rewards library) that the
-// project's GSL wrappers use: GSLUtility, GSLLocalizationCallback and the rewards data classes.
+// project's GSL wrappers use: GSLUtility, DateExtension, GSLLocalizationCallback and the rewards data classes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public static class GSLUtility
 {
@@ -19,6 +20,15 @@ public static class GSLUtility
 	public static void showPromptUserForManualRestart(string gameObjectName, string methodName, string title, string message)
 	{
 		UnityEngine.Debug.Log("[GSL] restart prompt: " + title + ": " + message + " (answer to " + gameObjectName + "." + methodName + ")");
+	}
+}
+
+public static class DateExtension
+{
+	// an ISO-8601 date such as 2014-01-01T14:50-07:00, as UTC
+	public static DateTime ParseISO8601Date(string date)
+	{
+		return DateTimeOffset.Parse(date, CultureInfo.InvariantCulture).UtcDateTime;
 	}
 }
 

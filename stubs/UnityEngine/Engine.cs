@@ -195,6 +195,7 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; }
 		public static string version { get { return "1.0"; } }
+		public static string identifier { get { return "com.nortatra.photonlink"; } }
 		public static string loadedLevelName { get { return "Main"; } }
 
 		public static string dataPath

@@ -96,7 +96,7 @@ namespace UnityEngine
 
 	internal static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation, string name = null)
 		{
 			if (Object.IsNull(original))
 			{
@@ -113,7 +113,7 @@ namespace UnityEngine
 			}
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			GameObject clone = CloneTree(source, map);
-			clone.name = source.name + "(Clone)";
+			clone.name = name ?? source.name + "(Clone)";
 			foreach (KeyValuePair<object, object> pair in map)
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))

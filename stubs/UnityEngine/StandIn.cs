@@ -16,6 +16,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<MonoBehaviour, int> _guiDepth = new Dictionary<MonoBehaviour, int>();
+		static readonly List<string[]> _messages = new List<string[]>();
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -28,6 +29,8 @@ namespace UnityEngine
 			_coroutines.Clear();
 			_destroyQueue.Clear();
 			_guiDepth.Clear();
+			_messages.Clear();
+			GSLNative.GSLSdk.Reset();
 			QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
@@ -44,6 +47,7 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			Input.BeginFrame();
+			DeliverMessages();
 			foreach (Behaviour b in _behaviours.ToArray())
 			{
 				if (!b.started && b.isActiveAndEnabled)
@@ -96,6 +100,34 @@ namespace UnityEngine
 		{
 			int count = (int) Math.Ceiling(seconds / Time.frameStep - 1e-4);
 			Frames(count);
+		}
+
+		// An object of the scene as Unity loads it: the prefab's copy, named as the prefab from its Awake on.
+		public static GameObject Place(GameObject prefab)
+		{
+			return (GameObject) Cloner.Instantiate(prefab, null, false, Vector3.zero, Quaternion.identity, prefab.name);
+		}
+
+		// A native plug-in's UnitySendMessage(object, method, text): queued, delivered at the start of the next frame.
+		internal static void UnitySendMessage(string gameObjectName, string methodName, string message)
+		{
+			_messages.Add(new[] { gameObjectName, methodName, message });
+		}
+
+		static void DeliverMessages()
+		{
+			string[][] due = _messages.ToArray();
+			_messages.Clear();
+			foreach (string[] m in due)
+			{
+				GameObject go = GameObject.Find(m[0]);
+				if (go == null)
+				{
+					Debug.Log("SendMessage: object " + m[0] + " not found!");
+					continue;
+				}
+				Run(go, () => go.SendMessage(m[1], m[2]));
+			}
 		}
 
 		// Application.Quit: OnApplicationQuit for every behaviour, then the loop ends.

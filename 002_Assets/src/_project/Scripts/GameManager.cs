@@ -197,6 +197,7 @@ namespace PhotonLink
 			}
 			else
 			{
+				GSLInitWrapper.Init(gameObject.name, "OnStatusChanged");
 				StartCoroutine( InitializeGame() );
 			}
 		}
@@ -503,6 +504,7 @@ namespace PhotonLink
 		{
 			if (_gameInitialized)
 			{
+				GSLLoginWrapper.logout();
 			}
 		}
 
@@ -530,6 +532,7 @@ namespace PhotonLink
 
 				if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.OSXPlayer )
 				{
+					PIIStorage.AsyncSave<PhotonLinkProgressData>(GameAssetData.Instance.bundleId + "_LightSmith", ProgressManager.Instance.progressData, GameAssetData.Instance.bundleId, gameObject.name, "OnResetGameComplete");
 				}
 			}
 		}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using JsonFx.Json;
+using StemFramework.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace PhotonLink.Tests
+{
+	// GSL (001) through the GSLWrapper prefab and the SDK stand-in, as a caller and the game call it
+	public class GSLTests
+	{
+		public class Receiver : MonoBehaviour
+		{
+			public readonly List<object> received = new List<object>();
+
+			void OnData(object data)
+			{
+				received.Add(data);
+			}
+		}
+
+		public class Progress : PlayerProgressData
+		{
+			public int level;
+		}
+
+		static Harness Wrapper(string dataFolder = null) { return new Harness(new[] { "GSLWrapper" }, dataFolder); }
+
+		[Fact]
+		public void GSLLoginBehaviourSignsInActivatesRegisteredObjectsAndTheReadmeExampleRuns()
+		{
+			using (Harness h = Wrapper())
+			{
+				GSLInitWrapper.hasEverLoggedIn = false;
+				GameObject registered = new GameObject("registered");
+				registered.SetActive(false);
+				GSLInitWrapper.RegisterGameObjectForActivationOnGSLLoginSuccess(registered);
+				new GameObject("Login").AddComponent<GSLLoginBehaviour>();
+				Receiver best = GameObject.Find("Login").AddComponent<Receiver>();
+				StandIn.Frames(2);
+				Assert.Contains("[Event] actor=USER action=SETTINGS context=cohort states={cohort=None}", h.Log);
+				Assert.Contains("GSLInitWrapper.CallbackHandler new GSL status: sessionAvailableNeedsAck\nOnStatusChanged message: sessionAvailableNeedsAck\nSuccessful init", h.Log);
+				Assert.True(registered.activeSelf);
+				StandIn.Frames(1);
+				Assert.Contains("{\"PhotonLink\":\"", GSLStorageWrapper.loadStringData("LaunchGames", "LaunchGameBucket", true));
+				Assert.False(GSLInitWrapper.IsAgeSetup());
+				GSLStorageWrapper.saveStringData("IsProtected", "1", "GSLProfile", true);
+				Assert.True(GSLInitWrapper.IsAgeSetup());
+
+				GSLStorageWrapper.saveStringData("best", "42", "Scores", false);
+				Assert.Equal("42", GSLStorageWrapper.loadStringData("best", "Scores", false));
+				GSLStorageWrapper.loadStringDataAsync("best", "Login", "OnData", null, null, "Scores", false);
+				StandIn.Frames(1);
+				Assert.Equal(new object[] { "42" }, best.received);
+			}
+		}
+
+		[Fact]
+		public void AnAppOlderThanTheRegionalMinimumGetsTheForcedUpdateAlertInsteadOfInit()
+		{
+			using (Harness h = Wrapper())
+			{
+				GSLInitWrapper.GSLRegionalConfiguration.forcedUpdateMinimumVersion = "1.2.0";
+				new GameObject("Login").AddComponent<GSLLoginBehaviour>();
+				StandIn.Frames(2);
+				Assert.Contains("forced update alert (answer to GSLWrapper.HandleNewUpdateAlertCallback)", h.Log);
+				Assert.DoesNotContain("CallbackHandler", h.Log);
+
+				GameObject.Find("GSLWrapper").SendMessage("HandleNewUpdateAlertCallback", "Cancel");
+				Assert.True(StandIn.QuitRequested);
+			}
+		}
+
+		[Fact]
+		public void LoginQueriesFollowTheSessionAndEntitlementsAlwaysRefuse()
+		{
+			using (Harness h = Wrapper())
+			{
+				Receiver status = new GameObject("Status").AddComponent<Receiver>();
+				Receiver done = new GameObject("Done").AddComponent<Receiver>();
+				GSLInitWrapper.Init("Status", "OnData");
+				StandIn.Frames(1);
+				Assert.Equal(new object[] { "sessionAvailableNeedsAck", "sessionOnline" }, status.received);
+				Assert.InRange(GSLLoginWrapper.getExpiration(), DateTime.UtcNow.AddDays(29), DateTime.UtcNow.AddDays(31));
+				Assert.NotNull(GSLLoginWrapper.getAuthenticationToken());
+				Assert.Equal(new[] { "com.nortatra.photonlink", "1.0" }, new[] { GSLLoginWrapper.getBundleId(), GSLLoginWrapper.getApplicationVerson() });
+				GSLInitWrapper.setEntitlementId("U1001");
+				Assert.Equal("U1001", GSLInitWrapper.getEntitlementId());
+				GSLLoginWrapper.setEntitlementsEnabled(false);
+				Assert.False(GSLLoginWrapper.hasEntitlement("U1001"));
+
+				Assert.Equal(0, GSLLoginWrapper.logoutWithCallback("Done", "OnData"));
+				StandIn.Frames(1);
+				Assert.Equal("sessionUnavailableNeedsAck", status.received.Last());
+				Assert.Single(done.received);
+				Assert.Null(GSLLoginWrapper.getAuthenticationToken());
+				Assert.True(GSLLoginWrapper.getExpiration() <= DateTime.UtcNow);
+				Assert.False(GSLLoginWrapper.isLoggedInOfflineMode());
+			}
+		}
+
+		[Fact]
+		public void CloudStorageSavesLoadsAndEmptiesBucketsAndKeepsDataOverARestart()
+		{
+			string folder;
+			using (Harness h = Wrapper())
+			{
+				folder = h.DataFolder;
+				Receiver r = new GameObject("Reader").AddComponent<Receiver>();
+				int op = GSLStorageWrapper.saveStringDataAsync("name", "Ada", "Reader", "OnData", "Profile", false);
+				Assert.Equal(new[] { 1, 0 }, new[] { GSLStorageWrapper.getStatus(op), GSLStorageWrapper.getStatus(op + 1) });
+				GSLStorageWrapper.loadStringDataAsync("name", "Reader", "OnData", null, null, "Profile", false);
+				GSLStorageWrapper.loadByteDataAsync("missing", "Reader", "OnData", null, null, "Profile", false);
+				StandIn.Frames(1);
+				Assert.Equal(new object[] { "StorageOperationResultSuccess", "Ada" }, r.received.Take(2));
+				Assert.Empty((byte[]) r.received[2]);
+				Assert.Null(GSLStorageWrapper.loadByteData("missing", "Profile", false));
+
+				GSLStorageWrapper.saveBatchStringDataAsync(new Dictionary<string, string> { { "a", "1" }, { "b", "2" } }, null, null, "Batch", false);
+				Assert.Equal("2", GSLStorageWrapper.loadStringData("b", "Batch", false));
+				Assert.Equal("[\"a\",\"b\"]", GSLStorageWrapper.getBucketDataWithName("Batch"));
+				Assert.Equal("[\"Batch\",\"Profile\"]", GSLStorageWrapper.getIndexBucketData());
+				GSLStorageWrapper.emptyBucket("Batch");
+				Assert.Null(GSLStorageWrapper.loadStringData("a", "Batch", false));
+
+				PlayerProgress.GSLSave("slot", new Progress { level = 5 });
+				PIIStorage.AsyncSave("pii", new Progress { level = 4 }, "Game", "Reader", "OnData");
+			}
+			using (Harness h = Wrapper(folder))
+			{
+				Assert.Equal("Ada", GSLStorageWrapper.loadStringData("name", "Profile", false));
+				Assert.Equal(5, PlayerProgress.GSLLoad<Progress>("slot").level);
+				Receiver r = new GameObject("Reader").AddComponent<Receiver>();
+				PIIStorage.AsyncLoad<Progress>("pii", "Game", "Reader", "OnData");
+				StandIn.Frames(1);
+				Assert.Equal(4, JsonReader.Deserialize<Progress>(Encoding.UTF8.GetString((byte[]) r.received[0])).level);
+
+				PIIStorage.EmptyCloudStorage();
+				Assert.Equal("[]", GSLStorageWrapper.getIndexBucketData());
+			}
+		}
+
+		[Fact]
+		public void GSLStorageEditorKeepsBucketsPerUserInItsFile()
+		{
+			using (Harness h = Wrapper())
+			{
+				Receiver r = new GameObject("Reader").AddComponent<Receiver>();
+				GSLStorageEditor.saveDataUnityBucketAsync("k", Convert.ToBase64String(Encoding.UTF8.GetBytes("hi")), "Reader", "OnData", "B", false);
+				GSLStorageEditor.loadDataUnityBucketAsync("k", "Reader", "OnData", null, null, "B", false, "string");
+				Assert.Equal(new object[] { "StorageOperationResultSuccess", "hi" }, r.received);
+				string file = File.ReadAllText(Path.Combine(h.DataFolder, "EditorPersistentData"));
+				Assert.Contains("\"" + GSLLoginWrapper.getUniqueId() + "\":", file);
+				Assert.Contains("\"k\":\"aGk=\"", file);
+
+				GSLStorageEditor.emptyBucketUnity("B");
+				Assert.Equal("", GSLStorageEditor.loadDataUnityBucket("k", null, null, null, null, "B", false));
+			}
+		}
+
+		[Fact]
+		public void TheGameSignsInLogsOutAndResetGameQuitsOnceTheResetProgressIsSaved()
+		{
+			using (Harness game = Harness.Game())
+			{
+				StandIn.Frames(1);
+				Assert.Contains("OnStatusChanged message: sessionAvailableNeedsAck", game.Log);
+				game.Run("console logout", "wait 1");
+				Assert.Contains("OnStatusChanged message: sessionUnavailableNeedsAck\nUnsuccessful init, we are NOT logged in", game.Log);
+
+				game.Run("console unlockalllevels", "console resetgame");
+				string saved = GSLStorageWrapper.loadStringData("com.nortatra.photonlink_LightSmith", "com.nortatra.photonlink", true);
+				Assert.Contains("\"unlocked\":false", saved);
+				Assert.False(StandIn.QuitRequested);
+				StandIn.Frames(1);
+				Assert.True(StandIn.QuitRequested);
+
+				using (Harness again = game.Restart())
+				{
+					Assert.False(ProgressManager.Instance.progressData.GetProgressData(2).unlocked);
+				}
+			}
+		}
+	}
+}
