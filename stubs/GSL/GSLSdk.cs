@@ -1,7 +1,9 @@
 // Stand-in for the GSL SDK's native side (the iOS sign-in, cloud-storage and eReader library behind the 001
-// wrappers' [DllImport("__Internal")]): "__Internal" resolves to the export layer stubs/GSLNative/GSLNative.c,
-// which hands each call to Answer below. One stand-in user signs in on init; storage is kept as files under
-// <persistentDataPath>/GSLStorage; entitlements always refuse; messages to the game go through UnitySendMessage.
+// wrappers' [DllImport("__Internal")]) and for the PPEG iOS bridge's plug-in: "__Internal" resolves to the
+// export layer stubs/GSLNative/GSLNative.c, which hands each call to Answer below. One stand-in user signs in on
+// init; storage is kept as files under <persistentDataPath>/GSLStorage; entitlements always refuse; the eReader's
+// books are <persistentDataPath>/GSLRewards.json; installed apps are the host's UNITY_INSTALLED_APPS; messages
+// to the game go through UnitySendMessage.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -183,6 +185,66 @@ namespace GSLNative
 					_signedIn = false;
 					_token = null;
 					return null;
+				// eReader rewards
+				case "getBooksUnityO":
+					return Reply(a[1], a[2], new JArray(Books().Where(b => a[0].Split(';').Contains((string) b["id"]))));
+				case "getBookUnityO":
+					JToken book = Books().FirstOrDefault(b => (string) b["id"] == a[0]);
+					return Reply(a[1], a[2], book == null ? "" : book.ToString(Formatting.None));
+				case "getReadBooksUnityO":
+					return Reply(a[0], a[1], new JArray(ReadBooks()));
+				case "getMostRecentReadBooksUnityO":
+					return Reply(a[1], a[2], new JArray(ReadBooks().OrderByDescending(b => (double) b["timestamps"]).Take(int.Parse(a[0]))));
+				case "getUnrewardedUnityO":
+				case "getAnsweredUnityO":
+					return Reply(a[2], a[3], Questions(Books().Where(b => (string) b["id"] == a[0]), int.Parse(a[1]), name == "getUnrewardedUnityO"));
+				case "getAllUnrewardedUnityO":
+				case "getAllAnsweredUnity":
+					return Reply(a[0], a[1], Questions(Books(), -1, name == "getAllUnrewardedUnityO"));
+				case "markRewardedUnity":
+				case "disposeUnity":
+					JArray books = Books();
+					foreach (JToken question in AllQuestions(books.Where(b => (string) b["id"] == a[0])).Where(q => (int) q["id"] == int.Parse(a[1])).ToList())
+					{
+						if (name == "markRewardedUnity")
+						{
+							question["rewardedFlag"] = true;
+						}
+						else
+						{
+							question.Remove();
+						}
+					}
+					File.WriteAllText(RewardsFile, books.ToString());
+					return null;
+				case "syncResponsesFromEreaderUnityO":
+					return Reply(a[1], a[2], "success");
+				case "getFavoritesUnity":
+					Send(a[0], a[1], JsonConvert.SerializeObject(Favorites()));
+					return JsonConvert.SerializeObject(Favorites());
+				case "setFavoriteUnity":
+				case "deleteFavoriteUnity":
+					List<string> favorites = Favorites();
+					bool changed = name == "setFavoriteUnity" ? !favorites.Contains(a[0]) : favorites.Remove(a[0]);
+					if (name == "setFavoriteUnity" && changed)
+					{
+						favorites.Add(a[0]);
+					}
+					File.WriteAllText(FavoritesFile, JsonConvert.SerializeObject(favorites));
+					Send(a[1], a[2], changed ? "success" : "failure");
+					return Flag(changed);
+				case "isFavoriteUnity":
+					bool favorite = Favorites().Contains(a[0]);
+					Send(a[1], a[2], favorite ? "true" : "false");
+					return Flag(favorite);
+				// the PPEG iOS bridge: an app is installed when the host lists its URL scheme
+				case "_CheckURLSchemeStatus":
+					return Flag(Installed(a[0]));
+				case "_LaunchPlanetPlanners":
+				case "_LaunchEmbeddedGame":
+					string scheme = name == "_LaunchEmbeddedGame" ? a[0] : (string) JObject.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "GSLConfig", "AllAppURLSchemes.json")))["Planet Planners"];
+					Debug.Log("[GSL] launching " + scheme + (Installed(scheme) ? "" : ": not installed"));
+					return Flag(Installed(scheme));
 				case "forceRestartUnity":
 					Debug.Log("[GSL] forceRestartUnity: " + a[0]);
 					Application.Quit();
@@ -210,6 +272,42 @@ namespace GSLNative
 			_token = null;
 			_expiration = DateTime.Now;
 			Send(_statusObject, _statusMethod, "sessionUnavailableNeedsAck");
+		}
+
+		static string Reply(string gameObjectName, string methodName, object answer)
+		{
+			Send(gameObjectName, methodName, answer is JToken ? ((JToken) answer).ToString(Formatting.None) : (string) answer);
+			return Operation();
+		}
+
+		static string RewardsFile { get { return Path.Combine(Application.persistentDataPath, "GSLRewards.json"); } }
+
+		static string FavoritesFile { get { return Path.Combine(Application.persistentDataPath, "GSLFavorites.json"); } }
+
+		static JArray Books() { return File.Exists(RewardsFile) ? JArray.Parse(File.ReadAllText(RewardsFile)) : new JArray(); }
+
+		static IEnumerable<JToken> ReadBooks() { return Books().Where(b => (int) b["progress"] > 0); }
+
+		static IEnumerable<JToken> AllQuestions(IEnumerable<JToken> books)
+		{
+			return books.SelectMany(b => ((JObject) b["questions"]).Properties().SelectMany(p => p.Value));
+		}
+
+		// the questions of the books (of one group, unless -1): answered ones, or answered right and not yet rewarded
+		static JArray Questions(IEnumerable<JToken> books, int group, bool unrewarded)
+		{
+			return new JArray(AllQuestions(books).Where(q => (group < 0 || (int) q["group_index"] == group) && (int) q["numOfAttempts"] > 0 && (!unrewarded || ((bool) q["success"] && !(bool) q["rewardedFlag"]))));
+		}
+
+		static List<string> Favorites()
+		{
+			return File.Exists(FavoritesFile) ? JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(FavoritesFile)) : new List<string>();
+		}
+
+		static bool Installed(string scheme)
+		{
+			string[] apps = (Environment.GetEnvironmentVariable("UNITY_INSTALLED_APPS") ?? "").Split(',');
+			return scheme != null && apps.Any(app => string.Equals(app.Trim().TrimEnd(':', '/'), scheme.TrimEnd(':', '/'), StringComparison.OrdinalIgnoreCase));
 		}
 
 		static string Operation()

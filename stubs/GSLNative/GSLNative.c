@@ -19,7 +19,10 @@ static int number(char *answer)
 
 static const char *int_text(char *buffer, long long value) { sprintf(buffer, "%lld", value); return buffer; }
 
+static const char *real_text(char *buffer, double value, int digits) { sprintf(buffer, "%.*g", digits, value); return buffer; }
+
 #define I(x) int_text((char[24]){0}, (x))
+#define R(x, digits) real_text((char[32]){0}, (x), (digits))
 #define FORWARD(name, ...) const char *argv[] = { NULL, __VA_ARGS__ }; \
 	char *answer = handler(#name, (int) (sizeof argv / sizeof *argv) - 1, argv + 1)
 #define STRING(name, params, ...) char *name params { FORWARD(name, __VA_ARGS__); return answer; }
@@ -82,3 +85,36 @@ NUMBER(getSyncError, (void))
 NUMBER(isStorageReady, (void))
 NOTHING(deleteLocalStorageUnity, (void))
 NOTHING(deleteKeychainContentsUnity, (void))
+
+/* GSLRewardsWrapper */
+NUMBER(getBooksUnityO, (s ids, s obj, s method), ids, obj, method)
+NUMBER(getBookUnityO, (s id, s obj, s method), id, obj, method)
+NUMBER(getReadBooksUnityO, (s obj, s method), obj, method)
+NUMBER(getMostRecentReadBooksUnityO, (int amount, s obj, s method), I(amount), obj, method)
+NUMBER(getUnrewardedUnityO, (s bookId, int group, s obj, s method), bookId, I(group), obj, method)
+NUMBER(getAllUnrewardedUnityO, (s obj, s method), obj, method)
+NUMBER(getAnsweredUnityO, (s bookId, int group, s obj, s method), bookId, I(group), obj, method)
+NUMBER(getAllAnsweredUnity, (s obj, s method), obj, method)
+NOTHING(markRewardedUnity, (s bookId, int questionId), bookId, I(questionId))
+NOTHING(disposeUnity, (s bookId, int questionId), bookId, I(questionId))
+STRING(getFavoritesUnity, (s obj, s method), obj, method)
+NUMBER(setFavoriteUnity, (s bookId, s obj, s method), bookId, obj, method)
+NUMBER(deleteFavoriteUnity, (s bookId, s obj, s method), bookId, obj, method)
+NUMBER(isFavoriteUnity, (s bookId, s obj, s method), bookId, obj, method)
+NUMBER(syncResponsesFromEreaderUnityO, (s app, s obj, s method), app, obj, method)
+NOTHING(closeUnity, (void))
+NOTHING(useDummyDataUnity, (int dummy), I(dummy))
+
+/* GSLLocalizationManager, GSLBaseConfig */
+NOTHING(setLanguageUnity, (s language), language)
+NOTHING(setGSLBoolValue, (s className, s name, int value), className, name, I(value))
+NOTHING(setGSLIntValue, (s className, s name, int value), className, name, I(value))
+NOTHING(setGSLUnsignedIntValue, (s className, s name, unsigned int value), className, name, I(value))
+NOTHING(setGSLFloatValue, (s className, s name, float value), className, name, R(value, 9))
+NOTHING(setGSLDoubleValue, (s className, s name, double value), className, name, R(value, 17))
+NOTHING(setGSLStringValue, (s className, s name, s value), className, name, value)
+
+/* the PPEG iOS bridge (004) */
+NUMBER(_CheckURLSchemeStatus, (s scheme), scheme)
+NUMBER(_LaunchPlanetPlanners, (void))
+NUMBER(_LaunchEmbeddedGame, (s scheme), scheme)

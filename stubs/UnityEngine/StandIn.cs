@@ -20,6 +20,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		// the player the host says it is (Application.platform), LinuxPlayer unless set
+		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
+
 		// Clears the scene and every piece of engine state, for a new scene or a new test.
 		public static void Reset()
 		{
@@ -32,6 +35,7 @@ namespace UnityEngine
 			_messages.Clear();
 			GSLNative.GSLSdk.Reset();
 			QuitRequested = false;
+			Platform = RuntimePlatform.LinuxPlayer;
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();

@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using JsonFx.Json;
+using PlanetPlannersEmbeddedGameBridge;
+using Veldarix.ApplicationLauncher;
 using StemFramework.Utils;
 using UnityEngine;
 using Xunit;
@@ -27,6 +30,22 @@ namespace PhotonLink.Tests
 		{
 			public int level;
 		}
+
+		public class LanguageListener : GSLLocalizationCallback
+		{
+			public readonly List<string> updates = new List<string>();
+
+			public void OnLanguageUpdated(string languageCode, bool loadingSuccessful)
+			{
+				updates.Add(languageCode + ":" + loadingSuccessful);
+			}
+		}
+
+		const string RewardBooks = @"[
+			{""id"": ""b1"", ""title"": ""Light"", ""progress"": 100, ""timestamps"": 1700000000000, ""questions"": {""chapter1"": [
+				{""id"": 1, ""group_index"": 0, ""numOfAttempts"": 1, ""rewardedFlag"": false, ""user_answer"": 2, ""success"": true, ""status"": ""answered""},
+				{""id"": 2, ""group_index"": 1, ""numOfAttempts"": 2, ""rewardedFlag"": false, ""user_answer"": 1, ""success"": false, ""status"": ""answered""}]}},
+			{""id"": ""b2"", ""title"": ""Prisms"", ""progress"": 0, ""timestamps"": 1600000000000, ""questions"": {}}]";
 
 		static Harness Wrapper(string dataFolder = null) { return new Harness(new[] { "GSLWrapper" }, dataFolder); }
 
@@ -182,6 +201,120 @@ namespace PhotonLink.Tests
 				using (Harness again = game.Restart())
 				{
 					Assert.False(ProgressManager.Instance.progressData.GetProgressData(2).unlocked);
+				}
+			}
+		}
+
+		[Fact]
+		public void EReaderRewardsAnswerFromTheBooksAndChangeWithMarkRewardedDisposeAndFavorites()
+		{
+			using (Harness h = Wrapper())
+			{
+				File.WriteAllText(Path.Combine(h.DataFolder, "GSLRewards.json"), RewardBooks);
+				ArrayList books = null;
+				Book book = null;
+				BooksResult read = null;
+				RewardsResult rewards = null;
+				GSLRewardsWrapper.getBooks(new[] { "b1", "b2" }, list => books = list);
+				Assert.Equal(0, GSLRewardsWrapper.getBook("b2", b => book = b));
+				StandIn.Frames(1);
+				Assert.Equal(new[] { "Light", "Prisms" }, books.Cast<Book>().Select(b => b.Title));
+				Assert.Null(book);
+				Book light = (Book) books[0];
+				Assert.Equal(new object[] { 100, 2, 2, true, "answered" }, new object[] { light.Progress, light.questions.Count, light.questions[1].attempts, light.questions[0].Success, light.questions[0].Status });
+
+				StandIn.Platform = RuntimePlatform.OSXPlayer;
+				GSLRewardsWrapper.getBook("b2", b => book = b);
+				GSLRewardsWrapper.getMostRecentReadBooks(5, r => read = r);
+				GSLRewardsWrapper.getAllUnrewarded(r => rewards = r);
+				StandIn.Frames(1);
+				Assert.Equal("Prisms", book.Title);
+				Assert.Equal(new[] { "b1" }, read.books.Select(b => b.BookId));
+				Assert.Equal(new[] { 1 }, rewards.questions.Select(q => q.ID));
+
+				GSLRewardsWrapper.markRewarded("b1", 1);
+				GSLRewardsWrapper.dispose("b1", 2);
+				GSLRewardsWrapper.getAllAnswered(r => rewards = r);
+				StandIn.Frames(1);
+				Assert.Equal(new[] { true }, rewards.questions.Select(q => q.rewarded));
+
+				int answer = -1;
+				GSLRewardsWrapper.setFavorite("b2", r => answer = r);
+				StandIn.Frames(1);
+				Assert.Equal(1, answer);
+				Assert.True(GSLRewardsWrapper.isFavorite("b2", null));
+				Assert.Equal(new ArrayList { "b2" }, GSLRewardsWrapper.getFavorites(null));
+				GSLRewardsWrapper.deleteFavorite("b2", r => answer = r);
+				Assert.False(GSLRewardsWrapper.isFavorite("b2", null));
+			}
+		}
+
+		[Fact]
+		public void ALocalizationTableServesTheLanguageSetAndTellsTheSDK()
+		{
+			string assets = Directory.CreateTempSubdirectory("photonlink").FullName, tables = Path.Combine(assets, "StreamingAssets", "GSLLocalization");
+			Directory.CreateDirectory(tables);
+			File.WriteAllText(Path.Combine(tables, "Menu-en.strings"), "/* the menu */\n\"play\" = \"Play\";\n\"quit\" = \"Quit\";\n");
+			File.WriteAllText(Path.Combine(tables, "Menu-es.strings"), "\"play\" = \"Jugar\";\n");
+			using (Harness h = new Harness(new string[0], null, assets))
+			{
+				LanguageListener listener = new LanguageListener();
+				GSLLocalizationProvider menu = GSLLocalizationManager.GetLocalizationProvider("Menu", listener);
+				Assert.Equal(new[] { "Play", "Quit" }, new[] { menu.GetLocalizedValue("play"), menu.GetLocalizedValue("quit", "Exit") });
+
+				GSLLocalizationManager.SetLanguage("ES");
+				Assert.Equal(new[] { "es:True" }, listener.updates);
+				Assert.Contains("[GSL] setLanguageUnity(es)", h.Log);
+				Assert.Equal(new[] { "Jugar", "Exit" }, new[] { menu.GetLocalizedValue("play"), menu.GetLocalizedValue("quit", "Exit") });
+				GSLLocalizationManager.SetLanguage("en");
+			}
+		}
+
+		[Fact]
+		public void ConfigOverridesReachTheSDKBeforeAndAfterInitAndUrlSchemesComeFromTheShippedFile()
+		{
+			using (Harness h = Wrapper())
+			{
+				GSLInitWrapper.GSLGlobalConfiguration.overrides = new[]
+				{
+					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLStorage", variableName = "retries", paramType = GSLBaseConfig.ParamType.UINT, uintParam = 3 },
+					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLStorage", variableName = "timeout", paramType = GSLBaseConfig.ParamType.DOUBLE, doubleParam = 2.5 },
+					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLSession", variableName = "realm", paramType = GSLBaseConfig.ParamType.STRING, stringParam = "school", setPostInit = true }
+				};
+				GSLInitWrapper.GSLGlobalConfiguration.ApplyConfiguration(false);
+				Assert.Contains("[GSL] setGSLUnsignedIntValue(GSLStorage, retries, 3)\n[GSL] setGSLDoubleValue(GSLStorage, timeout, 2.5)\n", h.Log);
+				Assert.DoesNotContain("setGSLStringValue", h.Log);
+
+				new GameObject("Status").AddComponent<Receiver>();
+				GSLInitWrapper.Init("Status", "OnData");
+				StandIn.Frames(1);
+				Assert.Contains("[GSL] setGSLStringValue(GSLSession, realm, school)", h.Log);
+
+				Assert.Equal(new[] { "photonlink://", "planetplanners://" }, GSLURLScheme.GetAllURLSchemes().Cast<string>().OrderBy(u => u));
+				Assert.Equal(new[] { "planetplanners://", "photonlink://" }, new[] { GSLURLScheme.GetURLScheme("Planet Planners"), GSLURLScheme.GetMyURLScheme() });
+			}
+		}
+
+		[Fact]
+		public void ThePPEGiOSBridgeSeesOnlyTheAppsTheHostListsAsInstalled()
+		{
+			using (Harness h = new Harness(new string[0]))
+			{
+				PPEGManager ppeg = PPEGManager.Instance;
+				ppeg.Initialize(PPEGBridgeType.iOS);
+				Assert.False(ppeg.IsAppInstalled("planetplanners://"));
+				Assert.False(ppeg.LaunchPlanetPlanners());
+				Environment.SetEnvironmentVariable("UNITY_INSTALLED_APPS", "planetplanners");
+				try
+				{
+					Assert.True(ppeg.IsAppInstalled("planetplanners://"));
+					Assert.True(ppeg.LaunchPlanetPlanners());
+					Assert.False(ppeg.LaunchEmbeddedGame("photonlink://"));
+					Assert.Contains("[GSL] launching planetplanners://\n", h.Log);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("UNITY_INSTALLED_APPS", null);
 				}
 			}
 		}

@@ -62,7 +62,7 @@ namespace Veldarix.ApplicationLauncher
 		{
 			if( cachedURLTable == null)
 			{
-				string[] streamingAssetPath = Directory.GetFiles(UnityEngine.Application.streamingAssetsPath + "/GSLConfig/AllAppURLSchemes.json");
+				string[] streamingAssetPath = Directory.GetFiles(UnityEngine.Application.streamingAssetsPath + "/GSLConfig", "AllAppURLSchemes.json");
 				string text = null;
 				using (StreamReader sr = new StreamReader(streamingAssetPath[0]))
 				{
