@@ -220,8 +220,9 @@ namespace GSLNative
 				case "syncResponsesFromEreaderUnityO":
 					return Reply(a[1], a[2], "success");
 				case "getFavoritesUnity":
-					Send(a[0], a[1], JsonConvert.SerializeObject(Favorites()));
-					return JsonConvert.SerializeObject(Favorites());
+					string favoritesJson = JsonConvert.SerializeObject(Favorites());
+					Send(a[0], a[1], favoritesJson);
+					return favoritesJson;
 				case "setFavoriteUnity":
 				case "deleteFavoriteUnity":
 					List<string> favorites = Favorites();
@@ -243,8 +244,9 @@ namespace GSLNative
 				case "_LaunchPlanetPlanners":
 				case "_LaunchEmbeddedGame":
 					string scheme = name == "_LaunchEmbeddedGame" ? a[0] : (string) JObject.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "GSLConfig", "AllAppURLSchemes.json")))["Planet Planners"];
-					Debug.Log("[GSL] launching " + scheme + (Installed(scheme) ? "" : ": not installed"));
-					return Flag(Installed(scheme));
+					bool installed = Installed(scheme);
+					Debug.Log("[GSL] launching " + scheme + (installed ? "" : ": not installed"));
+					return Flag(installed);
 				case "forceRestartUnity":
 					Debug.Log("[GSL] forceRestartUnity: " + a[0]);
 					Application.Quit();
