@@ -172,5 +172,41 @@ namespace PhotonLink.Tests
 				Assert.True(h.Control("Done").enabled);
 			}
 		}
+
+		[Fact]
+		public void PanelRectsMadeFromAScreenRectOrCopiedLayOutAsTheirSource()
+		{
+			using (Harness h = new Harness(new[] { "SoundManager" }))
+			{
+				// the right half's button given as its rect on screen
+				StandardPanel right = new GameObject("right").AddComponent<StandardPanel>();
+				right.panelRect = R(50, 0, 50, 100);
+				right.titleRect = right.dialogRect = R(0, 0, 100, 20);
+				right.buttonRect = new PercentRect(new Rect(640, 192, 256, 192), new Rect(512, 0, 512, 768)) { horizontalAlignment = PercentRect.HorizontalAlignment.Free, verticalAlignment = PercentRect.VerticalAlignment.Free };
+				right.title = right.dialog = "Right";
+				right.buttonLabel = "Here";
+
+				// the left half's title a square, clamped, not fluid rect; its dialog a copy, its button a clone
+				PercentRect square = R(10, 10, 80, 20);
+				square.aspectRatio = PercentRect.AspectRatio.SquareHeight;
+				square.maxH = 50;
+				square.minX = 100;
+				square.isFluid = false;
+				StandardPanel left = new GameObject("left").AddComponent<StandardPanel>();
+				left.panelRect = R(0, 0, 50, 100);
+				left.titleRect = square;
+				left.dialogRect = new PercentRect(square);
+				left.buttonRect = square.Clone();
+				left.title = "Title";
+				left.dialog = "Dialog";
+				left.buttonLabel = "Button";
+				h.Run("wait 1");
+
+				Assert.Equal("(x:640, y:192, width:256, height:192)", h.Control("Here").rect.ToString());
+				Assert.Equal("(x:51, y:77, width:50, height:50)", h.Control("Title").rect.ToString());
+				Assert.Equal(h.Control("Title").rect, h.Control("Dialog").rect);
+				Assert.Equal(h.Control("Title").rect, h.Control("Button").rect);
+			}
+		}
 	}
 }

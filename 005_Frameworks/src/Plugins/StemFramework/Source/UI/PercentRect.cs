@@ -80,8 +80,8 @@ namespace StemFramework.UI
 			y = rect.y;
 			width = rect.width;
 			height = rect.height;
-			xPercent = (rect.x/(parentRect.x + parentRect.width))*100;
-			yPercent = (rect.y/(parentRect.y+parentRect.height))*100;
+			xPercent = ((rect.x - parentRect.x)/parentRect.width)*100;
+			yPercent = ((rect.y - parentRect.y)/parentRect.height)*100;
 			wPercent = (rect.width/parentRect.width)*100;
 			hPercent = (rect.height/parentRect.height)*100;
 			_rect = new Rect();
@@ -102,8 +102,12 @@ namespace StemFramework.UI
 			isFluid = pRect.isFluid;
 			horizontalAlignment = pRect.horizontalAlignment;
 			verticalAlignment = pRect.verticalAlignment;
+			aspectRatio = pRect.aspectRatio;
+			minX = pRect.minX; maxX = pRect.maxX;
+			minY = pRect.minY; maxY = pRect.maxY;
+			minW = pRect.minW; maxW = pRect.maxW;
+			minH = pRect.minH; maxH = pRect.maxH;
 			_rect = new Rect();
-			isFluid = true;
 			isDirty = true;
 		}
 		
