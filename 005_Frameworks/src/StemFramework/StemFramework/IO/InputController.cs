@@ -49,10 +49,10 @@ namespace StemFramework.IO {
 			_guiNotActive = GUIUtility.hotControl == 0;
 			
 			if( Application.platform == RuntimePlatform.Android ) {
+				ActiveTouchCount = Input.touchCount;
 				if( Input.touchCount > 0 ) {
 					Touch[] actualTouches = Input.touches;
 
-					ActiveTouchCount = Input.touchCount;
 					if( Input.touchCount == 2 ) {
 						float displacement = ( Input.touches[ 0 ].position - Input.touches[ 1 ].position ).magnitude;
 						if( _touchDeltaHandler != null &&_guiNotActive ) {
