@@ -72,6 +72,7 @@ namespace UnityEngine
 		[SerializeField] Mesh m_Mesh;
 
 		public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh()); } set { m_Mesh = value; } }
+		public Mesh sharedMesh { get { return m_Mesh; } }
 	}
 
 	// A renderer's box: a unit box through the transform unless sized.
@@ -112,6 +113,8 @@ namespace UnityEngine
 				_instanced = false;
 			}
 		}
+
+		public Material[] sharedMaterials { get { return (Material[]) m_Materials.Clone(); } }
 
 		public Material[] materials
 		{

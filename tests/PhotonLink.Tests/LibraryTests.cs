@@ -62,7 +62,8 @@ namespace PhotonLink.Tests
 				Assert.Contains("Random was fed 0 as a max.", h.Log);
 
 				MeshFilter cube = GameObject.CreatePrimitive(PrimitiveType.Cube).GetComponent<MeshFilter>();
-				cube.GetComponent<MeshRenderer>().sharedMaterial = new Material();
+				Material shared = new Material();
+				cube.GetComponent<MeshRenderer>().sharedMaterial = shared;
 				cube.mesh.triangles = new int[3000];
 				cube.mesh.vertexCount = 1500;
 				Assert.NotNull(ProfileDebug.Instance);
@@ -73,6 +74,8 @@ namespace PhotonLink.Tests
 				{
 					Assert.Contains("label \"" + label + "\"", screen);
 				}
+				// measuring leaves the renderer on its shared material
+				Assert.Same(shared, cube.GetComponent<MeshRenderer>().sharedMaterial);
 			}
 		}
 

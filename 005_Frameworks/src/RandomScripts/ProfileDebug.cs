@@ -127,7 +127,7 @@ namespace StemFramework.Utils
 				if(mr && mr.enabled)
 				{
 					// Add property block changes
-					_drawcall += mr.materials.Length;
+					_drawcall += mr.sharedMaterials.Length;
 				}
 
 				// Get draw calls of the skinned mesh renderer
@@ -135,14 +135,14 @@ namespace StemFramework.Utils
 				if(smr && smr.enabled)
 				{
 					// Add property block changes
-					_drawcall += smr.materials.Length;
+					_drawcall += smr.sharedMaterials.Length;
 				}
 
 				MeshFilter mf = go.GetComponent<MeshFilter>();
-				if(mf)
+				if(mf && mf.sharedMesh)
 				{
-					_polynum += mf.mesh.triangles.Length/3;
-					_vertnum += mf.mesh.vertexCount;
+					_polynum += mf.sharedMesh.triangles.Length/3;
+					_vertnum += mf.sharedMesh.vertexCount;
 				}
 			}
 		}
