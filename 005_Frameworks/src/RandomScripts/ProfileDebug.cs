@@ -79,6 +79,8 @@ namespace StemFramework.Utils
 			else
 			{
 				//Assume the current instance is the only instance.
+				_instance = this;
+				_singletonGO = gameObject;
 				_updateInterval = 0.5f;
 				_accum = 0;				
 			}			

@@ -24,7 +24,7 @@ namespace StemFramework.Utils
 				{
 					Directory.CreateDirectory(UserDirectory);
 				}
-				Stream stream = File.Open(UserDirectory + "/" + filename, FileMode.Create);
+				using Stream stream = File.Open(UserDirectory + "/" + filename, FileMode.Create);
 				BinaryFormatter bFormatter = new BinaryFormatter();
 				bFormatter.Serialize(stream, obj);
 				stream.Close();
@@ -43,7 +43,7 @@ namespace StemFramework.Utils
 				{
 					Directory.CreateDirectory(path);
 				}
-				Stream stream = File.Open(path + "/" + filename, FileMode.Create);
+				using Stream stream = File.Open(path + "/" + filename, FileMode.Create);
 				BinaryFormatter bFormatter = new BinaryFormatter();
 				bFormatter.Serialize(stream, obj);
 				stream.Close();
@@ -87,7 +87,7 @@ namespace StemFramework.Utils
 		{
 			try
 			{
-				Stream stream = File.Open(UserDirectory + "/" + filename, FileMode.Open, FileAccess.Read);
+				using Stream stream = File.Open(UserDirectory + "/" + filename, FileMode.Open, FileAccess.Read);
 				BinaryFormatter bFormatter = new BinaryFormatter();
 				object progressData = bFormatter.Deserialize(stream);
 				stream.Close();
@@ -104,7 +104,7 @@ namespace StemFramework.Utils
 		{
 			try
 			{
-				Stream stream = File.Open(path + "/" + filename, FileMode.Open, FileAccess.Read);
+				using Stream stream = File.Open(path + "/" + filename, FileMode.Open, FileAccess.Read);
 				BinaryFormatter bFormatter = new BinaryFormatter();
 				object progressData = bFormatter.Deserialize(stream);
 				stream.Close();

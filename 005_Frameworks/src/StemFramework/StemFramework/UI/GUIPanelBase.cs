@@ -139,7 +139,12 @@ namespace StemFramework.UI {
 		}
 
 		public void Hide( bool dispose ) {
-			gameObject.SetActiveRecursively( false );
+			if( dispose ) {
+				Dispose();
+			}
+			else {
+				gameObject.SetActiveRecursively( false );
+			}
 		}
 		
 		public void SetInTransitionCompleteCallback( TransitionCompleteCallback callback ) {

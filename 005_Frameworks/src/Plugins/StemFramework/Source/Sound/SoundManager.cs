@@ -298,6 +298,9 @@ namespace StemFramework.Sound
 			_SFXAudioSource.Stop();
 			Destroy(_SFXAudioSource);
 			
+			_ambientAudioSource.Stop();
+			Destroy(_ambientAudioSource);
+			
 			for(int i = 0; i < _SFXLoopAudioPool.Length; i++)
 			{
 				_SFXLoopAudioPool[i].Stop();
@@ -307,6 +310,11 @@ namespace StemFramework.Sound
 			{
 				_SFXSingleAudioPool[i].Stop();
 				Destroy(_SFXSingleAudioPool[i]);
+			}
+			for(int i = 0; i < _SFXChannelAudioPool.Length; i++)
+			{
+				_SFXChannelAudioPool[i].Stop();
+				Destroy(_SFXChannelAudioPool[i]);
 			}
 			Instance = null;
 		}
