@@ -138,7 +138,7 @@ namespace PhotonLinkLevelEditor
 
             var cols = 0;
 
-            var allTileDatas = LevelEditorManager.Instance.currentLevelData.text.Split('\n');
+            var allTileDatas = LevelEditorManager.Instance.currentLevelData.text.TrimEnd().Split('\n');
 
             rows = allTileDatas.Length;
 

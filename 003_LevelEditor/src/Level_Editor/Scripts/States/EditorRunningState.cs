@@ -141,9 +141,10 @@ namespace PhotonLinkLevelEditor.States
             _gridRowEditor = GUILayout.TextField(_gridRowEditor);
             GUILayout.Label("Cols");
             _gridColEditor = GUILayout.TextField(_gridColEditor);
-            if (GUILayout.Button("Change Grid Dimenisons"))
+            int rows, cols;
+            if (GUILayout.Button("Change Grid Dimenisons") && int.TryParse(_gridRowEditor, out rows) && int.TryParse(_gridColEditor, out cols))
             {
-                LevelEditorManager.Instance.levelGrid.ResizeGrid(int.Parse(_gridRowEditor), int.Parse(_gridColEditor));
+                LevelEditorManager.Instance.levelGrid.ResizeGrid(rows, cols);
 
                 _gridRowEditor = LevelEditorManager.Instance.levelGrid.GetDimensions().x.ToString();
 
