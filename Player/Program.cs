@@ -146,7 +146,7 @@ namespace PhotonLink.Player
 				{
 					Commands.Execute(line);
 				}
-				catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+				catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException || e is ArgumentException)
 				{
 					Console.WriteLine("Bad command: " + line.Trim());
 				}
