@@ -19,7 +19,7 @@ namespace PhotonLink.Tests
 
 		public string DataFolder { get; private set; }
 
-		static string Root
+		internal static string Root
 		{
 			get
 			{

@@ -1,4 +1,6 @@
+using System.IO;
 using PhotonLink.GridItems;
+using PhotonLink.Player;
 using PhotonLink.States;
 using UnityEngine;
 using Xunit;
@@ -104,6 +106,32 @@ namespace PhotonLink.Tests
 				Assert.Equal(2, GameManager.Instance.CurrentLevelIndex);
 				Assert.Equal(512, game.At("unlockedLevel text \"2\"").x);
 			}
+		}
+
+		[Fact]
+		public void ALevelFileEndingInANewlineLoadsItsGrid()
+		{
+			using (Harness game = GameOn(data => File.AppendAllText(Path.Combine(data, "Levels/1.txt"), "\n")))
+			{
+				game.EnterLevel(0, 0);
+				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
+				Assert.Equal(3, Grid.RowCount);
+				Assert.NotNull(Item(2, 0).GetComponent<LightExit>());
+			}
+		}
+
+		// the game on a copy of Assets whose Resources/Data the test changes first (a level made only for the test)
+		internal static Harness GameOn(System.Action<string> change)
+		{
+			string assets = Path.Combine(Directory.CreateTempSubdirectory("photonlink").FullName, "Assets"), shipped = Path.Combine(Harness.Root, "Assets");
+			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(assets, Path.GetRelativePath(shipped, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			change(Path.Combine(assets, "Resources/Data"));
+			return new Harness(Scenes.Game, null, assets);
 		}
 	}
 }

@@ -156,7 +156,7 @@ namespace PhotonLink
             }
 
             string jsonString = GameManager.Instance.CurrentLevel.gridData.text;
-            string[] rows = jsonString.Split('\n');
+            string[] rows = jsonString.TrimEnd().Split('\n');
             
             _rowCount = rows.Length;
 
