@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using PhotonLink.GridItems;
 using PhotonLink.Player;
 using PhotonLink.States;
@@ -117,6 +118,18 @@ namespace PhotonLink.Tests
 				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
 				Assert.Equal(3, Grid.RowCount);
 				Assert.NotNull(Item(2, 0).GetComponent<LightExit>());
+			}
+		}
+
+		[Fact]
+		public void ALevelWithMoreBeamsThanThePoolHoldsLightsThemAll()
+		{
+			string sources = string.Join("\n", Enumerable.Repeat("101,101,101,101,101", 4));
+			using (Harness game = GameOn(data => File.WriteAllText(Path.Combine(data, "Levels/1.txt"), "1,-1,-1,-1,-1\n" + sources)))
+			{
+				game.EnterLevel(0, 0);
+				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
+				Assert.Contains("tile34/lightSource(Clone)/lightRay(Clone)/photon(Clone) material photonWhite", StandIn.Screenshot());
 			}
 		}
 

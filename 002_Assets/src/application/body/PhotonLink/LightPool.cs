@@ -42,6 +42,10 @@ namespace PhotonLink
         }
         public LightRay CheckoutLightRay()
         {
+            if (_lightRayPool.Count == 0)
+            {
+                SeedPool(1);
+            }
             int ind = _lightRayPool.Count - 1;
             LightRay value = _lightRayPool[ind];
             _lightRayPool.RemoveAt(ind);
