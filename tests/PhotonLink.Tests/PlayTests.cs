@@ -133,6 +133,24 @@ namespace PhotonLink.Tests
 			}
 		}
 
+		[Fact]
+		public void TheLightManagersPathPassesAFilterOfTheLightsOwnColour()
+		{
+			using (Harness game = GameOn(data => File.WriteAllText(Path.Combine(data, "Levels/1.txt"), "1,201,-1\n-1,501,-1\n-1,501,-1\n-1,100,-1")))
+			{
+				game.EnterLevel(0, 0);
+				game.Seconds(2);
+				Assert.True(Item(3, 1).GetComponent<LightCore>().Activated);
+				game.Run("console lightManager");
+				Assert.True(PathStepAt(3, 1));
+			}
+		}
+
+		static bool PathStepAt(int row, int col)
+		{
+			return Object.FindObjectsOfType<GameObject>().Any(o => o.name == "PATH STEP MARKER" && o.transform.position == Grid.GetTilePosition(row, col));
+		}
+
 		// the game on a copy of Assets whose Resources/Data the test changes first (a level made only for the test)
 		internal static Harness GameOn(System.Action<string> change)
 		{

@@ -94,7 +94,7 @@ namespace PhotonLink.GridItems
         {
             outputDirs = new LightPathDirection[1];
 
-            if (inUse || inputColor != PhotonType.White)
+            if (inUse || (inputColor != PhotonType.White && inputColor != _colorType))
             {
                 outputDirs[0] = LightPathDirection.None;
                 outputColor = inputColor;
