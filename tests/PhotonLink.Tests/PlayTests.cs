@@ -134,6 +134,21 @@ namespace PhotonLink.Tests
 		}
 
 		[Fact]
+		public void TheLightManagersPathsFollowTheBeamsThroughAPlacedSplitterAndFilter()
+		{
+			using (Harness game = Harness.Game())
+			{
+				game.Run("console unlockalllevels");
+				game.EnterLevel(0, 1);
+				game.Run("drag 128 432 608 432", "drag 128 336 704 432");
+				game.Seconds(2);
+				Assert.True(Item(2, 4).GetComponent<LightCore>().Activated);
+				game.Run("console lightManager");
+				Assert.True(PathStepAt(2, 0) && PathStepAt(2, 3) && PathStepAt(2, 4));
+			}
+		}
+
+		[Fact]
 		public void TheLightManagersPathPassesAFilterOfTheLightsOwnColour()
 		{
 			using (Harness game = GameOn(data => File.WriteAllText(Path.Combine(data, "Levels/1.txt"), "1,201,-1\n-1,501,-1\n-1,501,-1\n-1,100,-1")))

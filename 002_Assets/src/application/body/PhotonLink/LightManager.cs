@@ -194,6 +194,7 @@ namespace PhotonLink
             {
                 if (tTile.RowIndex == tile.RowIndex && tTile.ColIndex == tile.ColIndex)
                 {
+                    _touchedGridItems.Remove(step.prevStep.gridItem);
                     endSteps.Add(step.prevStep);
                     return;
                 }
