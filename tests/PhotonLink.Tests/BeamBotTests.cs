@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using PhotonLink.BeamBotStates;
 using PhotonLink.Data;
 using UnityEngine;
@@ -76,6 +78,26 @@ namespace PhotonLink.Tests
 				Assert.Contains("tile20/lightExit(Clone) material exitOnWhite", StandIn.Screenshot());
 				Assert.True(In(typeof(BeamBotExcitedState)));
 				Assert.Contains("BeamBot/excitedFace material", StandIn.Screenshot());
+			}
+		}
+
+		[Fact]
+		public void AHintForAMirrorIsIncorrectUnderASplitterTurnedTheSameWay()
+		{
+			using (Harness game = PlayTests.GameOn(data =>
+			{
+				string file = Path.Combine(data, "GameAssetData.json"), json = File.ReadAllText(file);
+				json = new Regex(@"\[""Reflector""\]").Replace(json, @"[""Reflector"", ""BeamSplitter""]", 1);
+				File.WriteAllText(file, new Regex(@"""modifierGoal"": 1}\]").Replace(json, @"""modifierGoal"": 1}, {""type"": ""BeamSplitter"", ""modifierGoal"": 1}]", 1));
+			}))
+			{
+				game.EnterLevel(0, 0);
+				game.Seconds(25);
+				game.Tap("hintHook/hintButton(Clone) material hintBulb");
+				game.Seconds(1.5f);
+				game.Run("drag 128 432 608 432");
+				Assert.Contains("tile22/beamSplitterPrism(Clone)", StandIn.Screenshot());
+				Assert.Contains("hintReflectivePrism(Clone) material hintIncorrect", StandIn.Screenshot());
 			}
 		}
 	}

@@ -178,6 +178,7 @@ namespace PhotonLink.UI
                         match = CompareShifterPlacement(placedModifier as LightShifter);
                         break;
                 }
+                match = match && placedModifier.Data.type == _hintData.type;
 
                 if (match)
                 {
