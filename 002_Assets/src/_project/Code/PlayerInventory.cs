@@ -50,8 +50,6 @@ namespace PhotonLink {
 
             PhotonLinkLevelProgressData progressData = ProgressManager.Instance.progressData.GetProgressData(levelIndex);
 
-            progressData.goalSetCompleted = false;
-            progressData.savedGrid = new SavedGridItemData();
             var isLevelSolved = GameManager.Instance.levelChallengeSatisfied;
 
             if (! isLevelSolved && !progressData.goalSetCompleted) {
