@@ -280,6 +280,7 @@ namespace PhotonLink.States
 
                             UpdateHintLookAll();
                             GameManager.Instance._lightManager.RepathFromCoords(tile.RowIndex, tile.ColIndex);
+                            _highlightedGridTile = null;
                             return;
                         }
                     }
