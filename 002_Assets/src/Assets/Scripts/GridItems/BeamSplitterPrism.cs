@@ -315,7 +315,7 @@ namespace PhotonLink.GridItems
 				}
 			}
 
-			Activated = false;
+			Activated = _outputLights.Count > 0;
 		}
 
 

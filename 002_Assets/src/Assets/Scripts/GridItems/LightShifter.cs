@@ -330,7 +330,7 @@ namespace PhotonLink.GridItems
                 }
             }
 
-            Activated = false;
+            Activated = _outputLights.Count > 0;
         }
 
         /// <summary>

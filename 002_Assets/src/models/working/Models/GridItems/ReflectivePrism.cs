@@ -196,7 +196,7 @@ namespace PhotonLink.GridItems
                 }
             }
 
-            this.Activated = false;
+            this.Activated = _outputLights.Count > 0;
         }
 
         public override void OnPicked()
