@@ -1,4 +1,7 @@
+using System.IO;
+using System.Linq;
 using PhotonLink.GridItems;
+using PhotonLink.Player;
 using PhotonLink.States;
 using UnityEngine;
 using Xunit;
@@ -104,6 +107,77 @@ namespace PhotonLink.Tests
 				Assert.Equal(2, GameManager.Instance.CurrentLevelIndex);
 				Assert.Equal(512, game.At("unlockedLevel text \"2\"").x);
 			}
+		}
+
+		[Fact]
+		public void ALevelFileEndingInANewlineLoadsItsGrid()
+		{
+			using (Harness game = GameOn(data => File.AppendAllText(Path.Combine(data, "Levels/1.txt"), "\n")))
+			{
+				game.EnterLevel(0, 0);
+				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
+				Assert.Equal(3, Grid.RowCount);
+				Assert.NotNull(Item(2, 0).GetComponent<LightExit>());
+			}
+		}
+
+		[Fact]
+		public void ALevelWithMoreBeamsThanThePoolHoldsLightsThemAll()
+		{
+			string sources = string.Join("\n", Enumerable.Repeat("101,101,101,101,101", 4));
+			using (Harness game = GameOn(data => File.WriteAllText(Path.Combine(data, "Levels/1.txt"), "1,-1,-1,-1,-1\n" + sources)))
+			{
+				game.EnterLevel(0, 0);
+				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
+				Assert.Contains("tile34/lightSource(Clone)/lightRay(Clone)/photon(Clone) material photonWhite", StandIn.Screenshot());
+			}
+		}
+
+		[Fact]
+		public void TheLightManagersPathsFollowTheBeamsThroughAPlacedSplitterAndFilter()
+		{
+			using (Harness game = Harness.Game())
+			{
+				game.Run("console unlockalllevels");
+				game.EnterLevel(0, 1);
+				game.Run("drag 128 432 608 432", "drag 128 336 704 432");
+				game.Seconds(2);
+				Assert.True(Item(2, 4).GetComponent<LightCore>().Activated);
+				game.Run("console lightManager");
+				Assert.True(PathStepAt(2, 0) && PathStepAt(2, 3) && PathStepAt(2, 4));
+			}
+		}
+
+		[Fact]
+		public void TheLightManagersPathPassesAFilterOfTheLightsOwnColour()
+		{
+			using (Harness game = GameOn(data => File.WriteAllText(Path.Combine(data, "Levels/1.txt"), "1,201,-1\n-1,501,-1\n-1,501,-1\n-1,100,-1")))
+			{
+				game.EnterLevel(0, 0);
+				game.Seconds(2);
+				Assert.True(Item(3, 1).GetComponent<LightCore>().Activated);
+				game.Run("console lightManager");
+				Assert.True(PathStepAt(3, 1));
+			}
+		}
+
+		static bool PathStepAt(int row, int col)
+		{
+			return Object.FindObjectsOfType<GameObject>().Any(o => o.name == "PATH STEP MARKER" && o.transform.position == Grid.GetTilePosition(row, col));
+		}
+
+		// the game on a copy of Assets whose Resources/Data the test changes first (a level made only for the test)
+		internal static Harness GameOn(System.Action<string> change)
+		{
+			string assets = Path.Combine(Directory.CreateTempSubdirectory("photonlink").FullName, "Assets"), shipped = Path.Combine(Harness.Root, "Assets");
+			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(assets, Path.GetRelativePath(shipped, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			change(Path.Combine(assets, "Resources/Data"));
+			return new Harness(Scenes.Game, null, assets);
 		}
 	}
 }
