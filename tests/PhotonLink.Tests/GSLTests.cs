@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using JsonFx.Json;
 using PlanetPlannersEmbeddedGameBridge;
@@ -95,6 +96,19 @@ namespace PhotonLink.Tests
 		}
 
 		[Fact]
+		public void AMinimumVersionThatIsNotAllNumbersSkipsTheVersionCheck()
+		{
+			using (Harness h = Wrapper())
+			{
+				GSLInitWrapper.GSLRegionalConfiguration.forcedUpdateMinimumVersion = "1.2.0b";
+				new GameObject("Login").AddComponent<GSLLoginBehaviour>();
+				StandIn.Frames(2);
+				Assert.Contains("Ignore version checking!! Verson parse error", h.Log);
+				Assert.Contains("OnStatusChanged message: sessionAvailableNeedsAck", h.Log);
+			}
+		}
+
+		[Fact]
 		public void LoginQueriesFollowTheSessionAndEntitlementsAlwaysRefuse()
 		{
 			using (Harness h = Wrapper())
@@ -104,6 +118,8 @@ namespace PhotonLink.Tests
 				GSLInitWrapper.Init("Status", "OnData");
 				StandIn.Frames(1);
 				Assert.Equal(new object[] { "sessionAvailableNeedsAck", "sessionOnline" }, status.received);
+				Assert.Equal(new object[] { true, true, "player1001", "1001", "Player", "player1001" }, new object[] { GSLLoginWrapper.isLoggedIn(), GSLLoginWrapper.isLoggedInOnlineMode(),
+					GSLLoginWrapper.getUserIdentity(), GSLLoginWrapper.getUserId(), GSLLoginWrapper.getDisplayName(), GSLLoginWrapper.getBusinessKey() });
 				Assert.InRange(GSLLoginWrapper.getExpiration(), DateTime.UtcNow.AddDays(29), DateTime.UtcNow.AddDays(31));
 				Assert.NotNull(GSLLoginWrapper.getAuthenticationToken());
 				Assert.Equal(new[] { "com.nortatra.photonlink", "1.0" }, new[] { GSLLoginWrapper.getBundleId(), GSLLoginWrapper.getApplicationVerson() });
@@ -118,7 +134,7 @@ namespace PhotonLink.Tests
 				Assert.Single(done.received);
 				Assert.Null(GSLLoginWrapper.getAuthenticationToken());
 				Assert.True(GSLLoginWrapper.getExpiration() <= DateTime.UtcNow);
-				Assert.False(GSLLoginWrapper.isLoggedInOfflineMode());
+				Assert.Equal(new[] { false, false, false }, new[] { GSLLoginWrapper.isLoggedIn(), GSLLoginWrapper.isLoggedInOnlineMode(), GSLLoginWrapper.isLoggedInOfflineMode() });
 			}
 		}
 
@@ -256,6 +272,7 @@ namespace PhotonLink.Tests
 			Directory.CreateDirectory(tables);
 			File.WriteAllText(Path.Combine(tables, "Menu-en.strings"), "/* the menu */\n\"play\" = \"Play\";\n\"quit\" = \"Quit\";\n");
 			File.WriteAllText(Path.Combine(tables, "Menu-es.strings"), "\"play\" = \"Jugar\";\n");
+			File.WriteAllText(Path.Combine(tables, "Title-es.strings"), "\"start\" = \"Empezar\";\n");
 			using (Harness h = new Harness(new string[0], null, assets))
 			{
 				LanguageListener listener = new LanguageListener();
@@ -266,6 +283,7 @@ namespace PhotonLink.Tests
 				Assert.Equal(new[] { "es:True" }, listener.updates);
 				Assert.Contains("[GSL] setLanguageUnity(es)", h.Log);
 				Assert.Equal(new[] { "Jugar", "Exit" }, new[] { menu.GetLocalizedValue("play"), menu.GetLocalizedValue("quit", "Exit") });
+				Assert.Equal("Empezar", GSLLocalizationManager.GetLocalizationProvider("Title", listener).GetLocalizedValue("start"));
 				GSLLocalizationManager.SetLanguage("en");
 			}
 		}
@@ -279,6 +297,7 @@ namespace PhotonLink.Tests
 				{
 					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLStorage", variableName = "retries", paramType = GSLBaseConfig.ParamType.UINT, uintParam = 3 },
 					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLStorage", variableName = "timeout", paramType = GSLBaseConfig.ParamType.DOUBLE, doubleParam = 2.5 },
+					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLSession", variableName = "hosts", paramType = GSLBaseConfig.ParamType.DICTIONARY, setPostInit = true },
 					new GSLBaseConfig.NativeParameterOverride { nativeClassName = "GSLSession", variableName = "realm", paramType = GSLBaseConfig.ParamType.STRING, stringParam = "school", setPostInit = true }
 				};
 				GSLInitWrapper.GSLGlobalConfiguration.ApplyConfiguration(false);
@@ -288,10 +307,41 @@ namespace PhotonLink.Tests
 				new GameObject("Status").AddComponent<Receiver>();
 				GSLInitWrapper.Init("Status", "OnData");
 				StandIn.Frames(1);
-				Assert.Contains("[GSL] setGSLStringValue(GSLSession, realm, school)", h.Log);
+				Assert.Contains("[GSL] setGSLStringValue(GSLSession, hosts, )\n[GSL] setGSLStringValue(GSLSession, realm, school)", h.Log);
+				Dictionary<string, object> entitlements = JsonReader.Deserialize<Dictionary<string, object>[]>(GSLInitWrapper.GSLGlobalConfiguration.SerializeToJSON()).Single(f => (string) f["Name"] == "entitlementsDisabled");
+				Assert.Equal(false, entitlements["Value"]);
+				GSLDebug.LogError("no hosts given", GameObject.Find("GSLWrapper"));
+				Assert.Contains("Error: no hosts given", h.Log);
 
 				Assert.Equal(new[] { "photonlink://", "planetplanners://" }, GSLURLScheme.GetAllURLSchemes().Cast<string>().OrderBy(u => u));
 				Assert.Equal(new[] { "planetplanners://", "photonlink://" }, new[] { GSLURLScheme.GetURLScheme("Planet Planners"), GSLURLScheme.GetMyURLScheme() });
+			}
+		}
+
+		[Fact]
+		public void AConfigBundleIsValidOnlyWithItsSignature()
+		{
+			string assets = Directory.CreateTempSubdirectory("photonlink").FullName, keyFolder = Path.Combine(assets, "StreamingAssets", "GSLConfig");
+			Directory.CreateDirectory(keyFolder);
+			using (RSA key = RSA.Create())
+			using (Harness h = new Harness(new string[0], null, assets))
+			{
+				File.WriteAllText(Path.Combine(keyFolder, "public.xml"), key.ToXmlString(false));
+				GSLGlobalConfig config = (GSLGlobalConfig) ScriptableObject.CreateInstance(typeof(GSLGlobalConfig));
+				config.nameOfAssetBundle = GSLInitWrapper.globalAssetBundleName;
+				Assert.True(config.IsConfigValid());
+
+				string bundle = Path.Combine(h.DataFolder, "GSLConfig", "AssetBundles", GSLInitWrapper.globalAssetBundleName);
+				Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+				byte[] contents = Encoding.UTF8.GetBytes("global config");
+				File.WriteAllBytes(bundle, contents);
+				File.WriteAllBytes(bundle + ".sha256", key.SignData(contents, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+				Assert.True(config.IsConfigValid());
+				File.WriteAllBytes(bundle, Encoding.UTF8.GetBytes("global config, changed"));
+				Assert.False(config.IsConfigValid());
+				File.WriteAllBytes(bundle, contents);
+				File.Delete(bundle + ".sha256");
+				Assert.False(config.IsConfigValid());
 			}
 		}
 

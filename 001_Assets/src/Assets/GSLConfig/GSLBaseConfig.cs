@@ -147,6 +147,7 @@ public class GSLBaseConfig : ScriptableObject
                         case ParamType.DICTIONARY:
                             StringBuilder newStrDict = new StringBuilder();
                             //seperate by the commas
+                            if (npo.dictionaryParam != null)
                             foreach (KeyValuePair<string, string> kvp in npo.dictionaryParam)
                             {
                                 newStrDict.AppendFormat("{0},{1},", kvp.Key, kvp.Value);
@@ -178,9 +179,9 @@ public class GSLBaseConfig : ScriptableObject
     //Verifies the asset bundle using cert checks on .sha256 files.  Returns false if the bundle wasn't valid.
     public bool IsConfigValid()
     {
+        string path = Application.persistentDataPath + "/GSLConfig/AssetBundles/" + nameOfAssetBundle;
         try
         {
-            string path = Application.persistentDataPath + "/GSLConfig/AssetBundles/" + nameOfAssetBundle;
             string sigPath = path + ".sha256";
             string certPath = Application.streamingAssetsPath + "/GSLConfig/public.xml";
             GSLDebug.Log("Verifying file: " + path + " With signature file: " + sigPath + " With cert file: " + certPath);
@@ -197,8 +198,8 @@ public class GSLBaseConfig : ScriptableObject
         catch (Exception e)
         {
             Debug.Log("Exception trying to verify GSLConfig: " + e.Message);
-            GSLDebug.Log("But GSL_NOVERIFY is enabled, returning true anyway.");
-            return true;
+            // No bundle: the in-app config is in use and there is nothing to verify.
+            return !File.Exists(path);
         }
 
         GSLDebug.LogError("File did not verify.");
@@ -269,7 +270,7 @@ public class GSLBaseConfig : ScriptableObject
 			{
 				builder.Append("\"Value\"");
 				builder.Append(":");
-				builder.Append(varValue.ToString());
+				builder.Append(JsonFx.Json.JsonWriter.Serialize(varValue));
 			}
 			builder.Append("},");
 			

@@ -354,6 +354,10 @@ public class GSLInitWrapper : MonoBehaviour
             {
                 yield return null;
             }
+            if(wwwConfigTask.error != null) {
+                GSLDebug.Log("Error trying to download the config from the server: " + wwwConfigTask.error);
+                yield break;
+            }
             byte[] configData = wwwConfigTask.bytes;
 
             // All files will be saved to Application.persistentPath/GSLConfig/AssetBundles
@@ -765,6 +769,8 @@ public class GSLInitWrapper : MonoBehaviour
                             }
                         }
                     }catch(ArgumentException versionException){
+                        GSLDebug.Log("Ignore version checking!! Verson parse error: " + versionException);
+                    }catch(FormatException versionException){
                         GSLDebug.Log("Ignore version checking!! Verson parse error: " + versionException);
                     }
                 }

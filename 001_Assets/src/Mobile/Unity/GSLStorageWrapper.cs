@@ -717,8 +717,8 @@ public class GSLStorageWrapper : MonoBehaviour
 
         // Create the XML string that will be sent back to us in the callback.  
         string xml = "<GSLDOC>" +
-                 "<GameObjectName>" + resultGameObjectName + "</GameObjectName>" +
-                 "<MethodName>" + resultMethodName + "</MethodName>" +
+                 "<GameObjectName>" + System.Security.SecurityElement.Escape(resultGameObjectName) + "</GameObjectName>" +
+                 "<MethodName>" + System.Security.SecurityElement.Escape(resultMethodName) + "</MethodName>" +
                  "</GSLDOC>";
 
         // This will call into the GSLStorageC.mm native iOS code, which will then call back into us set the resultGameObjectName and resultMethodName.
@@ -795,8 +795,8 @@ public class GSLStorageWrapper : MonoBehaviour
         XmlDocument document = new XmlDocument();
         document.XmlResolver = null;
         document.LoadXml(message);
-        string gameobjectname = document.GetElementsByTagName("GameObjectName")[0].InnerXml;
-        string methodname = document.GetElementsByTagName("MethodName")[0].InnerXml;
+        string gameobjectname = document.GetElementsByTagName("GameObjectName")[0].InnerText;
+        string methodname = document.GetElementsByTagName("MethodName")[0].InnerText;
         XmlNodeList dataElements = document.GetElementsByTagName("Data");
         string base64Data = null;
         byte[] data = new byte[0];

@@ -16,6 +16,7 @@ namespace Veldarix.ApplicationLauncher
 			{
 				Hashtable allURLs = GetAllURLsTable();
 
+				if( allURLs != null)
 				foreach(string value in allURLs.Values)
 				{
 					if( cachedURLList == null)
@@ -64,6 +65,7 @@ namespace Veldarix.ApplicationLauncher
 			{
 				string[] streamingAssetPath = Directory.GetFiles(UnityEngine.Application.streamingAssetsPath + "/GSLConfig", "AllAppURLSchemes.json");
 				string text = null;
+				if( streamingAssetPath.Length > 0)
 				using (StreamReader sr = new StreamReader(streamingAssetPath[0]))
 				{
 					text = sr.ReadToEnd();

@@ -25,8 +25,11 @@ public class GSLCryptography : MonoBehaviour
     // Used to verify all AssetBundles.
     public static Boolean Verify(Byte[] text, Byte[] signature, String certPath)
     {
-        GSLDebug.Log("GSL_NOVERIFY enabled.");
-        return true;
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+        {
+            rsa.FromXmlString(File.ReadAllText(certPath));
+            return rsa.VerifyData(text, "SHA256", signature);
+        }
 	} // Verify(byte[] text, byte[] signature, String certPath)
 
     // For testing only

@@ -28,7 +28,7 @@ public static class GSLLocalizationManager
 	public static GSLLocalizationProvider GetLocalizationProvider(
 		string tableName, GSLLocalizationCallback callback)
 	{
-		return GetLocalizationProvider(tableName, GSLLocalizationProvider.LanguageSuffix.en, callback);
+		return GetLocalizationProvider(tableName, language, callback);
 	}
 
 	/// <summary>

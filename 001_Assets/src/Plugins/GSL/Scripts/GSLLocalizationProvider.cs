@@ -40,7 +40,7 @@ public class GSLLocalizationProvider {
 	public void SetLanguage(LanguageSuffix language)
 	{
 		translations = GetTranslationsForLanguage(language);
-		callback.OnLanguageUpdated(language.ToString(), true);
+		callback.OnLanguageUpdated(language.ToString(), translations != null);
 	}
 
 	

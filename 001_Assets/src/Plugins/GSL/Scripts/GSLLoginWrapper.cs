@@ -201,7 +201,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
 		success = obj.CallStatic<bool>("isLoggedIn");
 #endif
-		return true;
+		return success;
 	}
 
 	public static bool isLoggedInOfflineMode()
@@ -227,7 +227,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
 		success = obj.CallStatic<bool>("isLoggedInOnlineMode");
 #endif
-		return true;
+		return success;
 	}
 	
 	/**
@@ -284,7 +284,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
 		success = obj.CallStatic<string>("getUserIdentity");
 #endif
-		return "";
+		return success;
 	}
 
 	public static string getUniqueId()
@@ -316,7 +316,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		success = obj.CallStatic<string>("getBusinessKey");
 #endif
 		//else do nothing on unsupported platforms.
-		return "";
+		return success;
 	}
 	
 	public static string getDisplayName()
@@ -330,7 +330,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		success = obj.CallStatic<string>("getDisplayName");
 #endif
 		//else do nothing on unsupported platforms.
-		return "";
+		return success;
 	}
 			
 	public static string getUserId()
@@ -344,7 +344,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		success = obj.CallStatic<string>("getUserId");
 		
 #endif
-		return "";
+		return success;
 	}
 	
 	public static bool isOptedIn()
@@ -357,7 +357,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
 		success = obj.CallStatic<bool>("isOptedIn");
 #endif
-		return true;
+		return success;
 	}
 
 	public static bool isBanned()
@@ -383,7 +383,7 @@ public class GSLLoginWrapper : MonoBehaviour
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
 		success = obj.CallStatic<string>("getBanReason");
 #endif
-		return "";
+		return success;
 	}
 
 	/// <summary>

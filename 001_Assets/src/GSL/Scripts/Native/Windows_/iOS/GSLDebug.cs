@@ -70,7 +70,7 @@ public class GSLDebug
     public static void LogError(object message, Object context)
     {
         if(cachedIsDebugBuild)
-            logDebugWithContext(message.ToString(), context);
+            logError(message.ToString());
     }
     
     public static void LogWarning(object message)
@@ -82,6 +82,6 @@ public class GSLDebug
     public static void LogWarning(object message, Object context)
     {
         if(cachedIsDebugBuild)
-            logDebugWithContext(message.ToString(), context);
+            logWarning(message.ToString());
     }
 }
