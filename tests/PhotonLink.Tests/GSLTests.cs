@@ -66,7 +66,7 @@ namespace PhotonLink.Tests
 				Assert.Contains("GSLInitWrapper.CallbackHandler new GSL status: sessionAvailableNeedsAck\nOnStatusChanged message: sessionAvailableNeedsAck\nSuccessful init", h.Log);
 				Assert.True(registered.activeSelf);
 				StandIn.Frames(1);
-				Assert.Contains("{\"PhotonLink\":\"", GSLStorageWrapper.loadStringData("LaunchGames", "LaunchGameBucket", true));
+				Assert.Contains("{\"" + Application.version + "\":\"", GSLStorageWrapper.loadStringData("LaunchGames", "LaunchGameBucket", true));
 				Assert.False(GSLInitWrapper.IsAgeSetup());
 				GSLStorageWrapper.saveStringData("IsProtected", "1", "GSLProfile", true);
 				Assert.True(GSLInitWrapper.IsAgeSetup());

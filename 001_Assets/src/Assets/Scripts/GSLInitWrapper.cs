@@ -345,6 +345,7 @@ public class GSLInitWrapper : MonoBehaviour
             } else {
                 hash = wwwHashTask.bytes;
             }
+            wwwHashTask.Dispose();
         }
 
         // Download the configuration if necessary
@@ -356,9 +357,11 @@ public class GSLInitWrapper : MonoBehaviour
             }
             if(wwwConfigTask.error != null) {
                 GSLDebug.Log("Error trying to download the config from the server: " + wwwConfigTask.error);
+                wwwConfigTask.Dispose();
                 yield break;
             }
             byte[] configData = wwwConfigTask.bytes;
+            wwwConfigTask.Dispose();
 
             // All files will be saved to Application.persistentPath/GSLConfig/AssetBundles
             string pathToSave = Application.persistentDataPath + "/GSLConfig/AssetBundles/";
@@ -855,7 +858,7 @@ public class GSLInitWrapper : MonoBehaviour
     public void OnLoadFirstGameLaunch(string message)
     {
         string storedData = message;
-        string gameVersion = GSLRegionalConfiguration.applicationName;
+        string gameVersion = GetGameVersion();
         // This is the first time we ever launch the game
         if(storedData == null || storedData.Length <= 0) {
             Dictionary<string, string> jsonData = new Dictionary<string, string>();
