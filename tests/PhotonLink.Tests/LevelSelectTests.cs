@@ -92,5 +92,19 @@ namespace PhotonLink.Tests
 				Assert.True(Grid.GetTile(0, 2).GetComponent<GridTile>().GridItem.GetComponent<ReflectivePrism>().Activated);
 			}
 		}
+
+		[Fact]
+		public void AShortQuickFlickTurnsThePacksToTheNextPack()
+		{
+			using (Harness game = Harness.Game())
+			{
+				game.Seconds(1);
+				game.Click("Play");
+				game.Seconds(1.5f);
+				game.Run("drag 600 300 450 300");
+				game.Seconds(1.5f);
+				Assert.True(game.At("Pack Cluster 1/packStarDusk").x == 512);
+			}
+		}
 	}
 }

@@ -620,7 +620,7 @@ namespace PhotonLink
 				return;
 			}
 
-			if (_fsm.CurrentState != null)
+			if (_fsm.CurrentState != null && !_touchBeganEventHandled)
 			{
 				((PhotonLinkState) _fsm.CurrentState).OnTouchActiveHandler(position);
 			}
