@@ -172,5 +172,40 @@ namespace PhotonLink.Tests
 				Assert.True(h.Control("Done").enabled);
 			}
 		}
+
+		[Fact]
+		public void AGamePanelSlidesInAndOutOnBothAxesTowardsItsTargetsAndFadesInAfterwards()
+		{
+			using (Harness h = new Harness(new[] { "SoundManager" }))
+			{
+				GameObject go = new GameObject("sliding");
+				go.SetActive(false);
+				PhotonLink.Panels.FadeTransitionPanel panel = go.AddComponent<PhotonLink.Panels.FadeTransitionPanel>();
+				panel.enableClickThrough = true;
+				panel.panelContainer = new GUIItem { label = "slide", pRect = R(25, 25, 50, 50) };
+				panel.inTransitionType = panel.outTransitionType = PhotonLink.Panels.PanelAnimationType.linear;
+				panel.inTransitionProperty = panel.outTransitionProperty = PhotonLink.Panels.PanelAnimationProperty.xy;
+				panel.inTransitionInitialValues = new Vector2(0, 100);
+				panel.outTransitionFinalValues = new Vector2(100, 0);
+				go.SetActive(true);
+
+				// in from the bottom left corner to (256, 192), out towards the top right one
+				h.Seconds(0.5f);
+				Assert.InRange(h.Control("slide").rect.x, 1f, 255f);
+				Assert.InRange(h.Control("slide").rect.y, 193f, 767f);
+				h.Seconds(1f);
+				panel.Hide();
+				h.Seconds(0.5f);
+				Assert.InRange(h.Control("slide").rect.x, 257f, 1023f);
+				Assert.InRange(h.Control("slide").rect.y, 1f, 191f);
+				h.Seconds(1f);
+				Assert.False(go.activeSelf);
+
+				panel.inTransitionProperty = PhotonLink.Panels.PanelAnimationProperty.alpha;
+				panel.Show();
+				h.Seconds(0.5f);
+				Assert.InRange(GUI.color.a, 0.1f, 0.9f);
+			}
+		}
 	}
 }

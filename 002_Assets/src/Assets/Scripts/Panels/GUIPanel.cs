@@ -37,6 +37,7 @@ namespace PhotonLink.Panels
 		private AnimationCurve _inTransitionCurve = null;
 		private AnimationCurve _outTransitionCurve = null;
 		private int _transitionDirection = 1;
+		private int _transitionDirectionX = 1;
 		private float _elapsedTime = 0.0f;
 		private float _deltaX = 0.0f;
 		private float _deltaY = 0.0f;
@@ -352,7 +353,7 @@ namespace PhotonLink.Panels
 				xPosition = inTransitionInitialValues.x * 0.01f * Screen.width;
 				
 				// Figure out the direction we are going to be moving in
-				_transitionDirection = panelContainer.pRect.x < xPosition ? -1 : 1; 
+				_transitionDirectionX = panelContainer.pRect.x < xPosition ? -1 : 1; 
 				
 				// Calculate the X delta used by the transition
 				_deltaX = Mathf.Abs(xPosition - panelContainer.pRect.x);
@@ -372,6 +373,7 @@ namespace PhotonLink.Panels
 				
 			case PanelAnimationProperty.alpha:
 				_alpha = inTransitionInitialValues.x;
+				_transitionDirection = 1;
 				break;
 			}
 		}
@@ -427,7 +429,7 @@ namespace PhotonLink.Panels
 				
 				xPosition = outTransitionFinalValues.x * 0.01f * Screen.width;
 				// Figure out the direction we are going to be moving in
-				_transitionDirection = panelContainer.pRect.x < xPosition ? 1 : -1; 
+				_transitionDirectionX = panelContainer.pRect.x < xPosition ? 1 : -1; 
 
 				// Calculate the X delta used by the transition
 				_deltaX = Mathf.Abs(xPosition - panelContainer.pRect.x);
@@ -443,6 +445,7 @@ namespace PhotonLink.Panels
 				
 			case PanelAnimationProperty.alpha:
 				// Alpha starts off at full
+				_transitionDirection = 1;
 				break;
 			}
 		}
@@ -479,7 +482,7 @@ namespace PhotonLink.Panels
 					panelContainer.pRect.y = initialY + d * _deltaY;
 					break;
 				case PanelAnimationProperty.xy:
-					panelContainer.pRect.x = initialX + d * _deltaX;
+					panelContainer.pRect.x = initialX + _inTransitionCurve.Evaluate(_elapsedTime) * _transitionDirectionX * _deltaX;
 					panelContainer.pRect.y = initialY + d * _deltaY;
 					break;
 				case PanelAnimationProperty.alpha:
@@ -538,7 +541,7 @@ namespace PhotonLink.Panels
 					panelContainer.pRect.y = initialY + d * _deltaY;
 					break;
 				case PanelAnimationProperty.xy:
-					panelContainer.pRect.x = initialX + d * _deltaX;
+					panelContainer.pRect.x = initialX + _outTransitionCurve.Evaluate(_elapsedTime) * _transitionDirectionX * _deltaX;
 					panelContainer.pRect.y = initialY + d * _deltaY;
 					break;
 				case PanelAnimationProperty.alpha:
