@@ -105,5 +105,24 @@ namespace PhotonLink.Tests
 				Assert.Equal(512, game.At("unlockedLevel text \"2\"").x);
 			}
 		}
+
+		[Fact]
+		public void TheCompletePanelsReplayClearsTheBoardToPlayTheLevelAgain()
+		{
+			using (Harness game = Harness.Game())
+			{
+				game.EnterLevel(0, 0);
+				game.Run("drag 128 528 608 432");
+				game.Seconds(7);
+
+				game.Click("Replay");
+				game.Seconds(2);
+				Assert.Null(game.Control("Done"));
+				Assert.IsType<GameRunningState>(GameManager.Instance.GetCurrentState());
+				Assert.Empty(Object.FindObjectsOfType<ReflectivePrism>());
+				Assert.False(Item(2, 0).GetComponent<LightExit>().Activated);
+				Assert.Contains(MirrorCount + "\"1\"", StandIn.Screenshot());
+			}
+		}
 	}
 }

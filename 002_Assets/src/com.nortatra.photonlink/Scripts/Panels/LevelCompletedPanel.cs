@@ -58,6 +58,16 @@ namespace PhotonLink.Panels
                 GUI.Label(title.pRect.GetRect(panelContainer.pRect), title.label, title.style);
             }
 
+            if (GUI.Button(replayButton.pRect.GetRect(panelContainer.pRect), replayButton.label, replayButton.style))
+            {
+                if (_replayCallback != null)
+                {
+                    AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.ButtonPress("Replay"));
+                    _result = "replay";
+                    _replayCallback();
+                }
+            }
+
             if (GUI.Button(doneButton.pRect.GetRect(panelContainer.pRect), doneButton.label, doneButton.style))
             {
                 if (_doneCallback != null)
