@@ -125,11 +125,11 @@ namespace PhotonLink.Panels
 
                 if (GUI.Button(installPPButton.pRect.GetRect(panelContainer.pRect), installPPButton.label, installPPButton.style))
                 {
-                    if (_onBackButton != null && !_isResolving)
+                    if (_onInstallPPButton != null && !_isResolving)
                     {
                         _isResolving = true;
                         AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.ButtonPress("CloseAchievementPlug"));
-                        _onBackButton();
+                        _onInstallPPButton();
 
                         if (_onReleaseInterruptCallback != null)
                         {
