@@ -226,7 +226,7 @@ namespace PhotonLink.UI
             for (int i = 0; i < _planets.Count; i++)
             {
                 LevelUIData ld = GameAssetData.Instance.gameLevelData.packs[packNumber].levels[i];
-                if (ld.levelNumber == GameManager.Instance.CurrentLevelIndex)
+                if (ld.levelNumber == levelNumber)
                     return i;
             }
             return 0;
