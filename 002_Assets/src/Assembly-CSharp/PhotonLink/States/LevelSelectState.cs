@@ -461,7 +461,7 @@ namespace PhotonLink.States
                     }
                     else
                     {
-                        GameManager.Instance.StartCoroutine(RotatePacksToTarget(target, Mathf.Abs(_pvScrollPercent)));
+                        GameManager.Instance.StartCoroutine(RotatePacksToTarget(target, _pvScrollPercent * direction));
                     }
                 }
 
