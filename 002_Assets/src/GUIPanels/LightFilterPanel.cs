@@ -233,7 +233,7 @@ namespace PhotonLink.Panels
                 DetectColor();
             }
 
-			if(Input.GetMouseButtonUp(0))
+			if(_isSliding && Input.GetMouseButtonUp(0))
 			{
 				AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.FilterSet(LightRay.PhotonTypeToString(_currentColor)));
 				_isSliding = false;
