@@ -134,8 +134,6 @@ namespace PhotonLink
 				_plugPanel.SetOnReleaseInterruptCallback(OnReleaseInterruptCallback);
 				_plugPanel.ResetPlugResolver();
 
-				SoundManager.Instance.PlaySFX(GameAudio.Instance.PP_Callback_box);
-
 				AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.PPCallbackStart(_plugPanel.GetPlugType()));
 				return true;
 			}
@@ -148,8 +146,6 @@ namespace PhotonLink
 				_plugPanel.SetOnReleaseInterruptCallback(OnReleaseInterruptCallback);
 				_plugPanel.ResetPlugResolver();
 				_plugPanel.Show();
-
-				SoundManager.Instance.PlaySFX(GameAudio.Instance.PP_Callback_box);
 
 				AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.PPCallbackStart(_plugPanel.GetPlugType()));
 				return true;
