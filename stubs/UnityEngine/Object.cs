@@ -320,6 +320,7 @@ namespace UnityEngine
 		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartCoroutine(this, routine); }
+		public void StopCoroutine(Coroutine routine) { StandIn.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { StandIn.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }

@@ -46,6 +46,7 @@ namespace PhotonLink.Panels
 		private float _inTransitionTime = 0.0f;
 		private float _outTransitionTime = 0.0f;
 
+		private Coroutine _inTransitionCoroutine = null;
 		private TransitionCompleteCallback _inTransitionCompleteCallback = null;
 		private TransitionCompleteCallback _outTransitionCompleteCallback = null;
 		private OnButtonClickedCallback _outsidePanelClickedCallback = null;
@@ -242,7 +243,7 @@ namespace PhotonLink.Panels
 				else
 				{
 					_inTransitionTime = _inTransitionCurve.keys[_inTransitionCurve.keys.Length - 1].time;
-					StartCoroutine(InTransition());
+					_inTransitionCoroutine = StartCoroutine(InTransition());
 				}
 			}
 		}
@@ -264,6 +265,10 @@ namespace PhotonLink.Panels
 				else
 				{
 					_outTransitionTime = _outTransitionCurve.keys[_outTransitionCurve.keys.Length - 1].time;
+					if (_inTransitionCoroutine != null)
+					{
+						StopCoroutine(_inTransitionCoroutine);
+					}
 					StartCoroutine(OutTransition(dispose));
 				}
 			}
