@@ -19,7 +19,7 @@ namespace PhotonLink.Tests
 
 		public string DataFolder { get; private set; }
 
-		internal static string Root
+		static string Root
 		{
 			get
 			{
@@ -49,16 +49,23 @@ namespace PhotonLink.Tests
 		// levels there), with the level "sample" added.
 		public static Harness Editor(string sampleLevel)
 		{
-			string work = Directory.CreateTempSubdirectory("photonlink").FullName, assets = Path.Combine(Root, "Assets");
+			string work = Directory.CreateTempSubdirectory("photonlink").FullName, assets = CopyOfAssets(work);
+			File.WriteAllText(Path.Combine(assets, "Resources/Data/Levels/sample.txt"), sampleLevel);
+			Directory.SetCurrentDirectory(work);
+			return new Harness(Scenes.Editor, Path.Combine(work, "persistent"), assets);
+		}
+
+		// a copy of the shipped Assets in the folder work
+		internal static string CopyOfAssets(string work)
+		{
+			string assets = Path.Combine(Root, "Assets");
 			foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
 			{
 				string copy = Path.Combine(work, "Assets", Path.GetRelativePath(assets, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
 				File.Copy(file, copy);
 			}
-			File.WriteAllText(Path.Combine(work, "Assets/Resources/Data/Levels/sample.txt"), sampleLevel);
-			Directory.SetCurrentDirectory(work);
-			return new Harness(Scenes.Editor, Path.Combine(work, "persistent"), Path.Combine(work, "Assets"));
+			return Path.Combine(work, "Assets");
 		}
 
 		// the same scene started again on the same saved data

@@ -169,13 +169,7 @@ namespace PhotonLink.Tests
 		// the game on a copy of Assets whose Resources/Data the test changes first (a level made only for the test)
 		internal static Harness GameOn(System.Action<string> change)
 		{
-			string assets = Path.Combine(Directory.CreateTempSubdirectory("photonlink").FullName, "Assets"), shipped = Path.Combine(Harness.Root, "Assets");
-			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(assets, Path.GetRelativePath(shipped, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
+			string assets = Harness.CopyOfAssets(Directory.CreateTempSubdirectory("photonlink").FullName);
 			change(Path.Combine(assets, "Resources/Data"));
 			return new Harness(Scenes.Game, null, assets);
 		}
