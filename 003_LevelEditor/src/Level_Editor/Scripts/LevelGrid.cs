@@ -67,6 +67,12 @@ namespace PhotonLinkLevelEditor
                     hX = Mathf.Abs(p1.x - p2.x);
                 }
             }
+            else
+            {
+                aY = _TILE_SIZE + Camera.main.nearClipPlane;
+
+                Camera.main.orthographicSize = Math.Max(hHeight, hWidth / Camera.main.aspect) + _TILE_SIZE * 0.5f;
+            }
 
             Camera.main.transform.position = new Vector3(hWidth, aY, hHeight);
         }
