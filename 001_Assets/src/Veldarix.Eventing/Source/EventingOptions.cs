@@ -60,6 +60,12 @@ public class EventingOptions
         return "ERROR_DEFAULT";
     }
 
+    // Escapes the quotes and backslashes of a string value so that it stays one JSON string
+    private static string escapeJSON(string value)
+    {
+        return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"");
+    }
+
     // This function handles the marshalling of the service into a format the native code can read
     public string toJSON()
     {
@@ -73,7 +79,7 @@ public class EventingOptions
             builder.Append("\"localyticsAppKey\"");
             builder.Append(":");
             builder.Append("\"");
-            builder.Append(localyticsAppKey);
+            builder.Append(escapeJSON(localyticsAppKey));
             builder.Append("\"");
             builder.Append(",");
 
@@ -105,7 +111,7 @@ public class EventingOptions
             builder.Append("\"sessionId\"");
             builder.Append(":");
             builder.Append("\"");
-            builder.Append(sessionId);
+            builder.Append(escapeJSON(sessionId));
             builder.Append("\"");
             builder.Append(",");
         }
@@ -120,21 +126,21 @@ public class EventingOptions
         builder.Append("\"appVersion\"");
         builder.Append(":");
         builder.Append("\"");
-        builder.Append(appVersion);
+        builder.Append(escapeJSON(appVersion));
         builder.Append("\"");
         builder.Append(",");
 
         builder.Append("\"username\"");
         builder.Append(":");
         builder.Append("\"");
-        builder.Append(username);
+        builder.Append(escapeJSON(username));
         builder.Append("\"");
         builder.Append(",");
 
         builder.Append("\"entitlementId\"");
         builder.Append(":");
         builder.Append("\"");
-        builder.Append(entitlementId);
+        builder.Append(escapeJSON(entitlementId));
         builder.Append("\"");
 
         builder.Append("}");

@@ -69,9 +69,12 @@ public static class GSLLocalizationManager
 	{
 		languageCode = languageCode.ToLower();
 		
-		GSLLocalizationProvider.LanguageSuffix languageEnum =
-			(GSLLocalizationProvider.LanguageSuffix)Enum.Parse(
-			typeof(GSLLocalizationProvider.LanguageSuffix), languageCode);
+		GSLLocalizationProvider.LanguageSuffix languageEnum;
+		if (!Enum.TryParse(languageCode, out languageEnum))
+		{
+			GSLDebug.LogError("GSLLocalizationManager.SetLanguage: unsupported language " + languageCode);
+			return;
+		}
 		
 		//Update all the localization providers
 		foreach(KeyValuePair<string,GSLLocalizationProvider> providerPair in localizationProviderDictionary)
