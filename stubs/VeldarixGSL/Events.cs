@@ -31,6 +31,7 @@ namespace VeldarixGSL.Events
 		private string _action;
 		private string _context;
 		private readonly List<KeyValuePair<string, string>> _states = new List<KeyValuePair<string, string>>();
+		private readonly List<KeyValuePair<string, string>> _contexts = new List<KeyValuePair<string, string>>();
 
 		public void setActor(ActorType actor)
 		{
@@ -48,6 +49,11 @@ namespace VeldarixGSL.Events
 			_states.Add(new KeyValuePair<string, string>(name, value));
 		}
 
+		public void addContext(string name, string value)
+		{
+			_contexts.Add(new KeyValuePair<string, string>(name, value));
+		}
+
 		// Writes the event built so far and starts a new one.
 		public void log()
 		{
@@ -56,11 +62,22 @@ namespace VeldarixGSL.Events
 			{
 				line.Append((i > 0 ? "," : "") + _states[i].Key + "=" + _states[i].Value);
 			}
-			UnityEngine.Debug.Log(line.Append("}").ToString());
+			line.Append("}");
+			if (_contexts.Count > 0)
+			{
+				line.Append(" contexts={");
+				for (int i = 0; i < _contexts.Count; i++)
+				{
+					line.Append((i > 0 ? "," : "") + _contexts[i].Key + "=" + _contexts[i].Value);
+				}
+				line.Append("}");
+			}
+			UnityEngine.Debug.Log(line.ToString());
 			_actor = null;
 			_action = null;
 			_context = null;
 			_states.Clear();
+			_contexts.Clear();
 		}
 	}
 }

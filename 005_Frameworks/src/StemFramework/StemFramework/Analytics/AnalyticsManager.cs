@@ -29,6 +29,11 @@ namespace StemFramework.Analytics {
 					eventLogger.addState( state.name, state.value );
 				}
 			}
+			if( aEvent.contexts != null ) {
+				foreach( AnalyticsEventContext context in aEvent.contexts ) {
+					eventLogger.addContext( context.name, context.value );
+				}
+			}
 			eventLogger.log();
 		}
 
