@@ -1,7 +1,6 @@
 // Stand-in for the GSL SDK's analytics event logger (VeldarixGSL.Events): each logged event is
 // written as one line to the log instead of being sent to the analytics service.
 using System.Collections.Generic;
-using System.Text;
 
 namespace VeldarixGSL.Events
 {
@@ -57,27 +56,18 @@ namespace VeldarixGSL.Events
 		// Writes the event built so far and starts a new one.
 		public void log()
 		{
-			StringBuilder line = new StringBuilder("[Event] actor=" + _actor + " action=" + _action + " context=" + _context + " states={");
-			for (int i = 0; i < _states.Count; i++)
-			{
-				line.Append((i > 0 ? "," : "") + _states[i].Key + "=" + _states[i].Value);
-			}
-			line.Append("}");
-			if (_contexts.Count > 0)
-			{
-				line.Append(" contexts={");
-				for (int i = 0; i < _contexts.Count; i++)
-				{
-					line.Append((i > 0 ? "," : "") + _contexts[i].Key + "=" + _contexts[i].Value);
-				}
-				line.Append("}");
-			}
-			UnityEngine.Debug.Log(line.ToString());
+			string line = "[Event] actor=" + _actor + " action=" + _action + " context=" + _context + " states={" + Join(_states) + "}";
+			UnityEngine.Debug.Log(_contexts.Count > 0 ? line + " contexts={" + Join(_contexts) + "}" : line);
 			_actor = null;
 			_action = null;
 			_context = null;
 			_states.Clear();
 			_contexts.Clear();
+		}
+
+		private static string Join(List<KeyValuePair<string, string>> pairs)
+		{
+			return string.Join(",", pairs.ConvertAll(p => p.Key + "=" + p.Value));
 		}
 	}
 }
