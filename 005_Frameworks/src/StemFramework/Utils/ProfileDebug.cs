@@ -173,8 +173,8 @@ namespace StemFramework.Utils
 		{
 			GUI.Label(_frameRateRect, "Frame Rate: " + _frameRate + " fps");
 			GUI.Label(_drawCallRect, "Draw Call: " + _drawcall);
-			GUI.Label(_polyNumRect, "Poly: " + (float)(_polynum/1000.0f) + "k");
-			GUI.Label(_vertNumRect, "Vert: " + (float)(_vertnum/1000.0f) + "k");
+			GUI.Label(_polyNumRect, "Poly: " + (_polynum/1000.0f) + "k");
+			GUI.Label(_vertNumRect, "Vert: " + (_vertnum/1000.0f) + "k");
 		}
 		
 		/// <summary>
