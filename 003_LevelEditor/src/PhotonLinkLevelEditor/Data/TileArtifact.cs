@@ -92,321 +92,321 @@ namespace PhotonLinkLevelEditor.Data {
 			GameObject artifact = null;
 			switch (artifactType) {
 			case LIGHT_EXIT:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightExit);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightExit);
 				break;
 
 			case LIGHT_SOURCE_0:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
 				artifact.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 				break;
 			case LIGHT_SOURCE_90:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
 				artifact.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 				break;
 			case LIGHT_SOURCE_180:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
 				artifact.transform.eulerAngles = new Vector3(0f, 180f, 0f);
 				break;
 			case LIGHT_SOURCE_270:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightSource);
 				artifact.transform.eulerAngles = new Vector3(0f, 270f, 0f);
 				break;
 
 			case LIGHT_CORE:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				break;
 			case LIGHT_CORE_RED:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				break;
 			case LIGHT_CORE_ORANGE:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				break;
 			case LIGHT_CORE_YELLOW:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				break;
 			case LIGHT_CORE_GREEN:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				break;
 			case LIGHT_CORE_BLUE:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				break;
 			case LIGHT_CORE_VIOLET:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorLightCore);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				break;
 
 			case RELECTOR_0:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
 				artifact.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 				break;
 			case RELECTOR_90:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
 				artifact.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 				break;
 			case RELECTOR_180:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
 				artifact.transform.eulerAngles = new Vector3(0f, 180f, 0f);
 				break;
 			case RELECTOR_270:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorReflector);
 				artifact.transform.eulerAngles = new Vector3(0f, 270f, 0f);
 				break;
 
 			case SPLITTER_0:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
 				artifact.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 				break;
 			case SPLITTER_90:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
 				artifact.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 				break;
 			case SPLITTER_180:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
 				artifact.transform.eulerAngles = new Vector3(0f, 180f, 0f);
 				break;
 			case SPLITTER_270:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSplitter);
 				artifact.transform.eulerAngles = new Vector3(0f, 270f, 0f);
 				break;
 
 			case FILTER_RED:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[0];
 				break;
 			case FILTER_ORANGE:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[1];
 				break;
 			case FILTER_YELLOW:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[2];
 				break;
 			case FILTER_GREEN:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[3];
 				break;
 			case FILTER_BLUE:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[4];
 				break;
 			case FILTER_VIOLET:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorFilter);
 				artifact.GetComponent<Renderer>().material.mainTexture = EditorAssetData.Instance.filterTextures[5];
 				break;
 
 			case SHIFTER_UP:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorShifter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorShifter);
 				artifact.GetComponentInChildren<TextMesh>().text = "shifter UP\n(touch)";
 				break;
 			case SHIFTER_DOWN:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorShifter);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorShifter);
 				artifact.GetComponentInChildren<TextMesh>().text = "shifter DOWN\n(touch)";
 				break;
 
 			case SWITCH_WHITE_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_WHITE_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_WHITE_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_WHITE_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_WHITE_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.white;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_RED_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_RED_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_RED_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_RED_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_RED_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.red;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_ORANGE_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_ORANGE_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_ORANGE_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_ORANGE_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_ORANGE_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = COLOR_ORANGE;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_YELLOW_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_YELLOW_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_YELLOW_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_YELLOW_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_YELLOW_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.yellow;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_GREEN_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_GREEN_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_GREEN_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_GREEN_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_GREEN_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.green;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_BLUE_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_BLUE_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_BLUE_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_BLUE_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_BLUE_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.blue;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			case SWITCH_VIOLET_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case SWITCH_VIOLET_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case SWITCH_VIOLET_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case SWITCH_VIOLET_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case SWITCH_VIOLET_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorSwitch);
 				artifact.GetComponent<Renderer>().material.color = Color.magenta;
 				artifact.GetComponentInChildren<TextMesh>().text = "switch\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 
 			case LIGHT_WALL:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[0];
 				break;
 			case LIGHT_WALL_1:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[1];
 				break;
 			case LIGHT_WALL_2:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[2];
 				break;
 			case LIGHT_WALL_3:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[3];
 				break;
 			case LIGHT_WALL_4:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[4];
 				break;
 			case LIGHT_WALL_5:
-				artifact = (GameObject)UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
+				artifact = UnityEngine.Object.Instantiate(EditorAssetData.Instance.editorWall);
 				artifact.GetComponentInChildren<TextMesh>().text = "wall\n" + EditorAssetData.Instance.switchNames[5];
 				break;
 			}
