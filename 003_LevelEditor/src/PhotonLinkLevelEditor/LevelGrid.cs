@@ -106,7 +106,7 @@ namespace PhotonLinkLevelEditor
 
                         newGrid[(rows - 1) - r, c].SetPosition((rows - 1) - r, c);
 
-                        newGrid[(rows - 1) - r, c].SetArtifact(-1);
+                        newGrid[(rows - 1) - r, c].SetArtifact(TileArtifact.NORMAL_TILE);
 
                         ded.transform.parent = _grid.transform;
                     }
@@ -199,7 +199,7 @@ namespace PhotonLinkLevelEditor
 
                     _tileGridData[4 - r, c].SetPosition(4 - r, c);
 
-                    _tileGridData[4 - r, c].SetArtifact(-1);
+                    _tileGridData[4 - r, c].SetArtifact(TileArtifact.NORMAL_TILE);
 
                     ded.transform.parent = _grid.transform;
                 }

@@ -570,7 +570,7 @@ namespace PhotonLinkLevelEditor.Data {
 			case LIGHT_WALL_5:
 				return LIGHT_WALL;
 			}
-			return -1;
+			return NORMAL_TILE;
 		}
     }
 }

@@ -95,7 +95,7 @@ namespace PhotonLinkLevelEditor.States
             {
                 if (_isDragging)
                 {
-                    _tileData.SetArtifact(-1);
+                    _tileData.SetArtifact(TileArtifact.NORMAL_TILE);
 
                     SelectTileData(Input.mousePosition);
 
@@ -183,55 +183,55 @@ namespace PhotonLinkLevelEditor.States
                 switch (_interactionLeft)
                 {
                     case 0:
-                        _tileData.SetArtifact(-1);
+                        _tileData.SetArtifact(TileArtifact.NORMAL_TILE);
                         break;
                     case 1:
-                        _tileData.SetArtifact(-100);
+                        _tileData.SetArtifact(TileArtifact.MISSING_TILE);
                         break;
                     case 2:
-                        _tileData.SetArtifact(1);
+                        _tileData.SetArtifact(TileArtifact.LIGHT_EXIT);
                         break;
                     case 3:
-                        _tileData.SetArtifact(100);
+                        _tileData.SetArtifact(TileArtifact.LIGHT_SOURCE_0);
                         break;
                     case 4:
-                        _tileData.SetArtifact(200);
+                        _tileData.SetArtifact(TileArtifact.LIGHT_CORE);
                         break;
                     case 5:
-                        _tileData.SetArtifact(300);
+                        _tileData.SetArtifact(TileArtifact.RELECTOR_0);
                         break;
                     case 6:
-                        _tileData.SetArtifact(400);
+                        _tileData.SetArtifact(TileArtifact.SPLITTER_0);
                         break;
                     case 7:
-                        _tileData.SetArtifact(501);
+                        _tileData.SetArtifact(TileArtifact.FILTER_RED);
                         break;
                     case 8:
-                        _tileData.SetArtifact(600);
+                        _tileData.SetArtifact(TileArtifact.SHIFTER_UP);
                         break;
                     case 9:
-                        _tileData.SetArtifact(701);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_WHITE_1);
                         break;
                     case 10:
-                        _tileData.SetArtifact(711);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_RED_1);
                         break;
                     case 11:
-                        _tileData.SetArtifact(721);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_ORANGE_1);
                         break;
                     case 12:
-                        _tileData.SetArtifact(731);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_YELLOW_1);
                         break;
                     case 13:
-                        _tileData.SetArtifact(741);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_GREEN_1);
                         break;
                     case 14:
-                        _tileData.SetArtifact(751);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_BLUE_1);
                         break;
                     case 15:
-                        _tileData.SetArtifact(761);
+                        _tileData.SetArtifact(TileArtifact.SWITCH_VIOLET_1);
                         break;
                     case 16:
-                        _tileData.SetArtifact(800);
+                        _tileData.SetArtifact(TileArtifact.LIGHT_WALL);
                         break;
                     default:
                         break;
