@@ -187,11 +187,11 @@ namespace PhotonLinkLevelEditor
         {
             _newLevel = true;
 
-            _tileGridData = new TileData[5, 5];
+            _tileGridData = new TileData[_DEFAULT_GRID_DIMENIONS, _DEFAULT_GRID_DIMENIONS];
 
             for (int r = 4; r >= 0; r--)
             {
-                for (int c = 0; c < 5; c++)
+                for (int c = 0; c < _DEFAULT_GRID_DIMENIONS; c++)
                 {
                     var ded = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
 
