@@ -100,15 +100,15 @@ namespace PhotonLinkLevelEditor
                     }
                     else
                     {
-                        var ded = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
+                        var tileObject = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
 
-                        newGrid[(rows - 1) - r, c] = ded.GetComponent<TileData>();
+                        newGrid[(rows - 1) - r, c] = tileObject.GetComponent<TileData>();
 
                         newGrid[(rows - 1) - r, c].SetPosition((rows - 1) - r, c);
 
                         newGrid[(rows - 1) - r, c].SetArtifact(TileArtifact.NORMAL_TILE);
 
-                        ded.transform.parent = _grid.transform;
+                        tileObject.transform.parent = _grid.transform;
                     }
                 }
             }
@@ -167,15 +167,15 @@ namespace PhotonLinkLevelEditor
 
                     var checkID = int.Parse(currentTileData);
 
-                    var ded = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
+                    var tileObject = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
 
-                    _tileGridData[(rows - 1) - r, c] = ded.GetComponent<TileData>();
+                    _tileGridData[(rows - 1) - r, c] = tileObject.GetComponent<TileData>();
 
                     _tileGridData[(rows - 1) - r, c].SetPosition((rows - 1) - r, c);
 
                     _tileGridData[(rows - 1) - r, c].SetArtifact(checkID);
 
-                    ded.transform.parent = _grid.transform;
+                    tileObject.transform.parent = _grid.transform;
                 }
             }
         }
@@ -193,15 +193,15 @@ namespace PhotonLinkLevelEditor
             {
                 for (int c = 0; c < _DEFAULT_GRID_DIMENIONS; c++)
                 {
-                    var ded = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
+                    var tileObject = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
 
-                    _tileGridData[4 - r, c] = ded.GetComponent<TileData>();
+                    _tileGridData[4 - r, c] = tileObject.GetComponent<TileData>();
 
                     _tileGridData[4 - r, c].SetPosition(4 - r, c);
 
                     _tileGridData[4 - r, c].SetArtifact(TileArtifact.NORMAL_TILE);
 
-                    ded.transform.parent = _grid.transform;
+                    tileObject.transform.parent = _grid.transform;
                 }
             }
         }
