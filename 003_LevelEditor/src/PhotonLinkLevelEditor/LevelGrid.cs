@@ -48,7 +48,7 @@ namespace PhotonLinkLevelEditor
 
             Ray bl = Camera.main.ScreenPointToRay(Vector3.zero);
 
-            Ray tl = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            Ray center = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 
             Vector3 p1, p2;
 
@@ -58,7 +58,7 @@ namespace PhotonLinkLevelEditor
                 {
                     aY++;
 
-                    p1 = tl.GetPoint(aY);
+                    p1 = center.GetPoint(aY);
 
                     p2 = bl.GetPoint(aY);
 
@@ -165,7 +165,7 @@ namespace PhotonLinkLevelEditor
                 {
                     var currentTileData = currentTileDatas[c];
 
-                    var checkID = int.Parse(currentTileData);
+                    var artifactType = int.Parse(currentTileData);
 
                     var tileObject = GameObject.Instantiate(EditorAssetData.Instance.editorGridTile);
 
@@ -173,7 +173,7 @@ namespace PhotonLinkLevelEditor
 
                     _tileGridData[(rows - 1) - r, c].SetPosition((rows - 1) - r, c);
 
-                    _tileGridData[(rows - 1) - r, c].SetArtifact(checkID);
+                    _tileGridData[(rows - 1) - r, c].SetArtifact(artifactType);
 
                     tileObject.transform.parent = _grid.transform;
                 }
