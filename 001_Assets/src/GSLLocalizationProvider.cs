@@ -74,8 +74,8 @@ public class GSLLocalizationProvider {
 		
 		string[] quoteSeps = {"\""};
 		
-		foreach (string nextProject in messages){
-			string[] pair = nextProject.Split(quoteSeps, StringSplitOptions.RemoveEmptyEntries);
+		foreach (string message in messages){
+			string[] pair = message.Split(quoteSeps, StringSplitOptions.RemoveEmptyEntries);
 			
 			if (pair.Length < 3)
 				continue;
