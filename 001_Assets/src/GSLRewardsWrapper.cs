@@ -165,8 +165,7 @@ public class GSLRewardsWrapper : MonoBehaviour
 			{
 				sb.Append(";");
 			}
-			string item = bookids[i];
-			sb.Append(item);
+			sb.Append(bookids[i]);
 		}
 		
 		string joinedStrings = sb.ToString();
