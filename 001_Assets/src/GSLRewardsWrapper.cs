@@ -365,9 +365,9 @@ public class GSLRewardsWrapper : MonoBehaviour
             if(innerInnerTable != null){
                 foreach(String key in innerInnerTable.Keys){
                     GSLDebug.Log("Key:"+key);
-                    ArrayList u = (ArrayList)innerInnerTable[key];
-                    if(u != null){
-                        foreach(Hashtable h in u ){
+                    ArrayList groupQuestions = (ArrayList)innerInnerTable[key];
+                    if(groupQuestions != null){
+                        foreach(Hashtable h in groupQuestions ){
                             Question q = new Question();
                             if(h.ContainsKey("id")){
                                 q.ID = Convert.ToInt32(h["id"]);
@@ -441,9 +441,9 @@ public class GSLRewardsWrapper : MonoBehaviour
                 if(innerTable != null){
                     foreach(String key in innerTable.Keys){
                         GSLDebug.Log("Key:"+key);
-                        ArrayList u = (ArrayList)innerTable[key];
-                        if(u != null){
-                            foreach(Hashtable h in u ){
+                        ArrayList groupQuestions = (ArrayList)innerTable[key];
+                        if(groupQuestions != null){
+                            foreach(Hashtable h in groupQuestions ){
                                 Question q = new Question();
                                 if(h.ContainsKey("id")){
                                     q.ID = Convert.ToInt32(h["id"]);
