@@ -276,75 +276,75 @@ public class GSLLoginWrapper : MonoBehaviour
 	
 	public static string getUserIdentity()
 	{
-		string success = null;
+		string userIdentity = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getUserIdentityUnity();
+		userIdentity = GSLLoginWrapper.getUserIdentityUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getUserIdentity");
+		userIdentity = obj.CallStatic<string>("getUserIdentity");
 #endif
-		return success;
+		return userIdentity;
 	}
 
 	public static string getUniqueId()
 	{
-		string success = null;
+		string uniqueId = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getUniqueIdUnity();
+		uniqueId = GSLLoginWrapper.getUniqueIdUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getUniqueId");
+		uniqueId = obj.CallStatic<string>("getUniqueId");
 #endif
 #if UNITY_EDITOR
 		Debug.Log("Retrieving UniqueId from Editor");
-		success = "NotUniqueId";
+		uniqueId = "NotUniqueId";
 #endif
 		//else do nothing on unsupported platforms.
-		return success;
+		return uniqueId;
 	}
 	
 	public static string getBusinessKey()
 	{
-		string success = null;
+		string businessKey = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getBusinessKeyUnity();
+		businessKey = GSLLoginWrapper.getBusinessKeyUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getBusinessKey");
+		businessKey = obj.CallStatic<string>("getBusinessKey");
 #endif
 		//else do nothing on unsupported platforms.
-		return success;
+		return businessKey;
 	}
 	
 	public static string getDisplayName()
 	{
-		string success = null;
+		string displayName = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getDisplayNameUnity();
+		displayName = GSLLoginWrapper.getDisplayNameUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getDisplayName");
+		displayName = obj.CallStatic<string>("getDisplayName");
 #endif
 		//else do nothing on unsupported platforms.
-		return success;
+		return displayName;
 	}
 			
 	public static string getUserId()
 	{
-		string success = null;
+		string userId = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getUserIdUnity();
+		userId = GSLLoginWrapper.getUserIdUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getUserId");
+		userId = obj.CallStatic<string>("getUserId");
 		
 #endif
-		return success;
+		return userId;
 	}
 	
 	public static bool isOptedIn()
@@ -375,15 +375,15 @@ public class GSLLoginWrapper : MonoBehaviour
 
 	public static string getBanReason()
 	{
-		string success = null;
+		string banReason = null;
 #if UNITY_IOS && !UNITY_EDITOR
-		success = GSLLoginWrapper.getBanReasonUnity();
+		banReason = GSLLoginWrapper.getBanReasonUnity();
 #endif
 #if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaObject obj = new AndroidJavaObject("com.talremex.GSLAndroid.GSLWrapper");
-		success = obj.CallStatic<string>("getBanReason");
+		banReason = obj.CallStatic<string>("getBanReason");
 #endif
-		return success;
+		return banReason;
 	}
 
 	/// <summary>
