@@ -415,7 +415,7 @@ public class GSLInitWrapper : MonoBehaviour
             try {
                 // Try loading the global config AssetBundle from locally cached folder
                 String pathToLoad = Application.persistentDataPath + "/GSLConfig/AssetBundles/";
-                var myLoadedAssetBundle = (AssetBundle)null;
+                AssetBundle myLoadedAssetBundle = null;
                 string globalAssetBundlePath = pathToLoad + globalAssetBundleName;
                 if(System.IO.File.Exists(globalAssetBundlePath))
                     myLoadedAssetBundle = AssetBundle.LoadFromFile(globalAssetBundlePath);
@@ -463,7 +463,7 @@ public class GSLInitWrapper : MonoBehaviour
             try {
                 // Try loading the regional config AssetBundle from locally cached folder
                 String pathToLoad = Application.persistentDataPath + "/GSLConfig/AssetBundles/";
-                var myLoadedAssetBundle = (AssetBundle)null;
+                AssetBundle myLoadedAssetBundle = null;
                 string regionalAssetBundlePath = pathToLoad + regionalAssetBundleName;
                 if(System.IO.File.Exists(regionalAssetBundlePath))
                     myLoadedAssetBundle = AssetBundle.LoadFromFile(regionalAssetBundlePath);
