@@ -1,7 +1,3 @@
-#region
-
-#endregion
-
 namespace PhotonLink
 {
 	public enum LightPathDirection

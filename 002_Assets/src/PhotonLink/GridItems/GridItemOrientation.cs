@@ -1,7 +1,3 @@
-#region
-
-#endregion
-
 namespace PhotonLink.GridItems
 {
 	public enum GridItemOrientation

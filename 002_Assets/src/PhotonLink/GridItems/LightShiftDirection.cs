@@ -1,7 +1,3 @@
-#region
-
-#endregion
-
 using System.ComponentModel;
 
 namespace PhotonLink.GridItems

@@ -1,11 +1,7 @@
-#region
-
 using PhotonLink.Data;
 using PhotonLink.GridItems;
 using System;
 using UnityEngine;
-
-#endregion
 
 namespace PhotonLink.UI
 {
