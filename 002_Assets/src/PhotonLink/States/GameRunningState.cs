@@ -162,7 +162,7 @@ namespace PhotonLink.States
 
         public override void OnTouchBeganHandler(Vector3 position)
         {
-            bool flag = true;
+            bool nonInteractiveTouch = true;
 
             GameManager.Instance.levelChallengeSatisfied = false;
 
@@ -182,16 +182,16 @@ namespace PhotonLink.States
                         _modifierTouchedPosition = position;
                         _modifierTouched = true;
 
-                        flag = false;
+                        nonInteractiveTouch = false;
                     }
                     else if (_levelModifierUI != null && _levelModifierUI.RegisterInput(ray))
                     {
-                        flag = false;
+                        nonInteractiveTouch = false;
                     }
                 }
             }
 
-            if (flag)
+            if (nonInteractiveTouch)
             {
                 AnalyticsManager.Instance.LogEvent(AnalyticsEventList.Instance.TouchNonInteractive(position));
             }
@@ -295,8 +295,8 @@ namespace PhotonLink.States
                 _selectedModifier.GetComponent<GridItem>().DeActivate();
 
                 // Spawn destroy effect
-                GameObject effecte = (GameObject)GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
-                effecte.transform.position = _selectedModifier.transform.position;
+                GameObject destroyEffect = (GameObject)GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
+                destroyEffect.transform.position = _selectedModifier.transform.position;
 
                 // Destroy modifier
                 GameObject.Destroy(_selectedModifier);

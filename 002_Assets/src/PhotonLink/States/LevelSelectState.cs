@@ -364,7 +364,7 @@ namespace PhotonLink.States
                 PackTouchBegan(position);
             }
 
-            float distanceMoved = (float)position.x - (float)_pvLastTouch.x;
+            float distanceMoved = position.x - _pvLastTouch.x;
 
             if (_pvIsScrolling == false && Mathf.Abs(distanceMoved) > _PV_MIN_SCROLL_DETECT)
             {
