@@ -24,15 +24,15 @@ namespace PhotonLink.GridItems {
         protected override void Update() {
             base.Update();
             if (IsOn) {
-                bool flag = true;
+                bool activationLightMissing = true;
                 foreach (var lr in _inputLights) {
                     if (lr.data.photonType == activationPhotonType) {
-                        flag = false;
+                        activationLightMissing = false;
                         break;
                     }
                 }
 
-                if (flag) {
+                if (activationLightMissing) {
                     TurnOff();
                 }
             }

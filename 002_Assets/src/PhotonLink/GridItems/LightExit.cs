@@ -214,7 +214,7 @@ namespace PhotonLink.GridItems
 
 			int currentLevelIndex = GameManager.Instance.CurrentLevelIndex;
 
-			bool shorterPass = false;
+			bool shouldSave = false;
 
 			bool challengeSatisfied = GameManager.Instance.levelChallengeSatisfied;
 
@@ -226,7 +226,7 @@ namespace PhotonLink.GridItems
 					ProgressManager.Instance.progressData.GetProgressData(currentLevelIndex).goalSetCompleted = false;
 
 					ProgressManager.Instance.progressData.GetProgressData(currentLevelIndex).savedGrid = PlayerInventory.Instance.savedGridItemData;
-					shorterPass = true;
+					shouldSave = true;
 				}
 			}
 
@@ -236,12 +236,12 @@ namespace PhotonLink.GridItems
 				ProgressManager.Instance.progressData.GetProgressData(currentLevelIndex).goalSetCompleted = true;
 
 				ProgressManager.Instance.progressData.GetProgressData(currentLevelIndex).savedGrid = PlayerInventory.Instance.savedGridItemData;
-				shorterPass = true;
+				shouldSave = true;
 
 			}
 
 			// Save progress after this completion
-			if (shorterPass)
+			if (shouldSave)
 				ProgressManager.Instance.Save();
 
 			return true;
