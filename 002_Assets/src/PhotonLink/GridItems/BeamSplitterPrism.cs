@@ -25,7 +25,7 @@ namespace PhotonLink.GridItems
 
 		protected override void Awake()
 		{
-			PlayerInventory.Instance.modifierUsageCount[1]++;	// Correctly increment the usage count of BeamSplitters
+			PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.BeamSplitter]++;	// Correctly increment the usage count of BeamSplitters
 
 			Activated = false;
 
@@ -85,8 +85,8 @@ namespace PhotonLink.GridItems
 			_outputLights.Add(lightRayB);
 
 
-			lightA.transform.position = new Vector3(lightA.transform.position.x, 2.5f, lightA.transform.position.z);
-			lightB.transform.position = new Vector3(lightB.transform.position.x, 2.5f, lightB.transform.position.z);
+			lightA.transform.position = new Vector3(lightA.transform.position.x, LightRay._PHOTON_Y, lightA.transform.position.z);
+			lightB.transform.position = new Vector3(lightB.transform.position.x, LightRay._PHOTON_Y, lightB.transform.position.z);
 
 
 			lightRayA.data = inputLight.data.Clone();
@@ -322,7 +322,7 @@ namespace PhotonLink.GridItems
 
 		protected override void OnDestroy()
 		{
-			PlayerInventory.Instance.modifierUsageCount[1]--;		// Correctly decrement the usage count of BeamSplitters
+			PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.BeamSplitter]--;		// Correctly decrement the usage count of BeamSplitters
 
 			base.OnDestroy();
 		}

@@ -54,7 +54,7 @@ namespace PhotonLink.GridItems
         /// </summary>
         protected override void Awake()
         {
-            PlayerInventory.Instance.modifierUsageCount[2]++;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.LightFilter]++;
 
             ColorType = PhotonType.Red;
             Activated = false;
@@ -327,7 +327,7 @@ namespace PhotonLink.GridItems
         /// </summary>
         protected override void OnDestroy()
         {
-            PlayerInventory.Instance.modifierUsageCount[2]--;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.LightFilter]--;
 
             base.OnDestroy();
         }

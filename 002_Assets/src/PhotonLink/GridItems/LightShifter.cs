@@ -64,7 +64,7 @@ namespace PhotonLink.GridItems
         /// </summary>
         protected override void Awake()
         {
-            PlayerInventory.Instance.modifierUsageCount[3]++;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.LightShifter]++;
 
             Activated = false;
             ShiftDirection = LightShiftDirection.Up;
@@ -366,7 +366,7 @@ namespace PhotonLink.GridItems
         /// </summary>
         protected override void OnDestroy()
         {
-            PlayerInventory.Instance.modifierUsageCount[3]--;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.LightShifter]--;
 
             base.OnDestroy();
         }

@@ -12,7 +12,7 @@ namespace PhotonLink.GridItems
 
         protected override void Awake()
         {
-            PlayerInventory.Instance.modifierUsageCount[0]++;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.Reflector]++;
             this.Activated = false;
             SetInitialOrientation(GridItemOrientation.Rot180);
             _inputLights = new List<LightRay>();
@@ -96,7 +96,7 @@ namespace PhotonLink.GridItems
                     }
                     else if (this.Orientation == GridItemOrientation.Rot180)
                     {
-                        retVal = 3;
+                        retVal = (int)GridItemOrientation.Rot270;
                     }
                     break;
                 case GridItemOrientation.Rot90:
@@ -106,7 +106,7 @@ namespace PhotonLink.GridItems
                     }
                     else if (this.Orientation == GridItemOrientation.Rot270)
                     {
-                        retVal = 0;
+                        retVal = (int)GridItemOrientation.Rot0;
                     }
                     break;
                 case GridItemOrientation.Rot180:
@@ -116,7 +116,7 @@ namespace PhotonLink.GridItems
                     }
                     else if (this.Orientation == GridItemOrientation.Rot0)
                     {
-                        retVal = 1;
+                        retVal = (int)GridItemOrientation.Rot90;
                     }
                     break;
                 case GridItemOrientation.Rot270:
@@ -126,7 +126,7 @@ namespace PhotonLink.GridItems
                     }
                     else if (this.Orientation == GridItemOrientation.Rot90)
                     {
-                        retVal = 2;
+                        retVal = (int)GridItemOrientation.Rot180;
                     }
                     break;
             }
@@ -273,7 +273,7 @@ namespace PhotonLink.GridItems
 
         protected override void OnDestroy()
         {
-            PlayerInventory.Instance.modifierUsageCount[0]--;
+            PlayerInventory.Instance.modifierUsageCount[(int)LightModifierType.Reflector]--;
             base.OnDestroy();
         }
     }
