@@ -47,12 +47,9 @@ namespace PhotonLink.Data
 
 		private bool CheckForLeftoverModifiers()
 		{
-			LevelChallenge levelChallengeData;
-
 			foreach (LevelChallenge data in GameManager.Instance.CurrentLevel.levelChallengeSet.challenges)
 			{
-				levelChallengeData = data;
-				if (levelChallengeData.modifierGoal > PlayerInventory.Instance.modifierUsageCount[(int)data.type])
+				if (data.modifierGoal > PlayerInventory.Instance.modifierUsageCount[(int)data.type])
 				{
 					return true;
 				}

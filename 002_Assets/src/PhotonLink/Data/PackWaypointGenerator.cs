@@ -40,16 +40,16 @@ namespace PhotonLink.Data
         {
             if (!_allowGameAssetUpdate) return;
 
-            BeamBotWaypointSet n = new BeamBotWaypointSet();
-            n.wayPoints = new BeamBotWaypoint[waypoints.Count];
+            BeamBotWaypointSet wayPointSet = new BeamBotWaypointSet();
+            wayPointSet.wayPoints = new BeamBotWaypoint[waypoints.Count];
 
             for (int i = 0; i < waypoints.Count; i++) {
-                n.wayPoints[i] = new BeamBotWaypoint();
-                n.wayPoints[i].position = waypoints[i].wayPoint.position;
-                n.wayPoints[i].wayPointType = waypoints[i].wayPoint.wayPointType;
+                wayPointSet.wayPoints[i] = new BeamBotWaypoint();
+                wayPointSet.wayPoints[i].position = waypoints[i].wayPoint.position;
+                wayPointSet.wayPoints[i].wayPointType = waypoints[i].wayPoint.wayPointType;
             }
 
-            GameAssetData.Instance.gameLevelData.packs[GameManager.Instance.CurrentPackIndex].wayPointPath = n;
+            GameAssetData.Instance.gameLevelData.packs[GameManager.Instance.CurrentPackIndex].wayPointPath = wayPointSet;
         }
 
         public void DetachWaypoint(PackWaypointObject waypt)
