@@ -53,7 +53,7 @@ namespace PhotonLink.UI
             GameObject beacon = null;
             foreach (LevelUIData lud in lp.levels)
             {
-                bool unlocked = false;
+                bool completed = false;
                 PhotonLinkLevelProgressData plpd = ProgressManager.Instance.progressData.GetProgressData(lud.levelNumber);
 
                 if (allLocked && plpd.unlocked)
@@ -62,12 +62,12 @@ namespace PhotonLink.UI
                 bool levelCompleted = plpd.goalSetCompleted;
 
                 if (levelCompleted)
-                    unlocked = true;
+                    completed = true;
                 else
                     allCompleted = false;
 
                 // Handle someCompleted
-                if (unlocked)
+                if (completed)
                     someCompleted = true;
 
                 Debug.Log("pack number"+packNumber);

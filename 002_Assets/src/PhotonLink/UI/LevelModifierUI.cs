@@ -126,9 +126,9 @@ namespace PhotonLink.UI
 		{
 			if ( GameManager.Instance.CurrentLevel.levelChallengeSet != null )
 			{
-				foreach ( var num in modifierNumberPlane )
+				foreach ( var numberPlane in modifierNumberPlane )
 				{
-					num.SetActive( false );
+					numberPlane.SetActive( false );
 				}
 
 				for ( int i = 0; i < PlayerInventory.Instance.AvailableModifiers.Length; i++ )

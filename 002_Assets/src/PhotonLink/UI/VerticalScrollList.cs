@@ -60,7 +60,7 @@ namespace PhotonLink.UI
 				//If the vertical touch distance exceeds the threshold, try to scroll vertically (if vertical scrolling is allowed).
 				//This will have priority over the horizontal touch distance. If the horizontal distance is greater than the
 				//horizontal threshold, the vertical scrolling will not occur.
-				if ( containerHeight > container.height && Math.Abs( yPixelMove ) > 5 && Math.Abs( xPixelMove ) < xDragThreshold && InputManager.Instance.ActiveTouchCount > 0 ) {
+				if ( containerHeight > container.height && Math.Abs( yPixelMove ) > _SCROLL_THRESHOLD && Math.Abs( xPixelMove ) < xDragThreshold && InputManager.Instance.ActiveTouchCount > 0 ) {
 					_isScrolling           = true;
 					_manualScrollComplete = false; 
 					_isAutoScrolling      = false;
@@ -77,8 +77,8 @@ namespace PhotonLink.UI
 					//Add flicking velocity to target scroll location.
 					//Will not trigger until after the current scroll
 					//operation ends (with the finger not moving).
-					if ( Math.Abs( yPixelMove ) >= 15.0f && !_isAutoScrolling ) {
-						_targetScrollPosition = _scrollPosition + ( -yPixelMove * 10.0f );
+					if ( Math.Abs( yPixelMove ) >= _FLICK_THRESHOLD && !_isAutoScrolling ) {
+						_targetScrollPosition = _scrollPosition + ( -yPixelMove * _FLICK_MOMENTUM );
 						_targetScrollPosition = Mathf.Clamp( 
 							_targetScrollPosition,
 							-maxScrollToBotOffset,
