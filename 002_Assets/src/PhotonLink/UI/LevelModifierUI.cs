@@ -73,13 +73,13 @@ namespace PhotonLink.UI
 		{
 			if ( GameManager.Instance.CurrentLevel.levelChallengeSet != null )
 			{
-				mirrorSpawner.SetActive( _modifiersLeft[0] != 0 );
+				mirrorSpawner.SetActive( _modifiersLeft[(int)LightModifierType.Reflector] != 0 );
 
-				splitterSpawner.SetActive( _modifiersLeft[1] != 0 );
+				splitterSpawner.SetActive( _modifiersLeft[(int)LightModifierType.BeamSplitter] != 0 );
 
-				filterSpawner.SetActive( _modifiersLeft[2] != 0 );
+				filterSpawner.SetActive( _modifiersLeft[(int)LightModifierType.LightFilter] != 0 );
 
-				shifterSpawner.SetActive( _modifiersLeft[3] != 0 );
+				shifterSpawner.SetActive( _modifiersLeft[(int)LightModifierType.LightShifter] != 0 );
 			}
 		}
 
@@ -135,19 +135,19 @@ namespace PhotonLink.UI
 				{
 					if ( PlayerInventory.Instance.AvailableModifiers[i] == LightModifierType.Reflector )
 					{
-						modifierNumberPlane[0].SetActive( true );
+						modifierNumberPlane[(int)LightModifierType.Reflector].SetActive( true );
 					}
 					else if ( PlayerInventory.Instance.AvailableModifiers[i] == LightModifierType.BeamSplitter )
 					{
-						modifierNumberPlane[1].SetActive( true );
+						modifierNumberPlane[(int)LightModifierType.BeamSplitter].SetActive( true );
 					}
 					else if ( PlayerInventory.Instance.AvailableModifiers[i] == LightModifierType.LightFilter )
 					{
-						modifierNumberPlane[2].SetActive( true );
+						modifierNumberPlane[(int)LightModifierType.LightFilter].SetActive( true );
 					}
 					else if ( PlayerInventory.Instance.AvailableModifiers[i] == LightModifierType.LightShifter )
 					{
-						modifierNumberPlane[3].SetActive( true );
+						modifierNumberPlane[(int)LightModifierType.LightShifter].SetActive( true );
 					}
 				}
 			}
