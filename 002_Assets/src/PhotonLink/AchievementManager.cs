@@ -49,7 +49,7 @@ namespace PhotonLink
 		{
 			if (_listPanel == null)
 			{
-				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementListPanel) as GameObject;
+				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementListPanel);
 				_listPanel = go.GetComponent<AchievementListPanel>();
 				_listPanel.SetButtonCallbacks(null, GoToPPFromAchievementList, HideAchievementList);
 			}
@@ -81,7 +81,7 @@ namespace PhotonLink
 		{
 			if (_notificationPanel == null)
 			{
-				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementNotificationPanel) as GameObject;
+				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementNotificationPanel);
 				_notificationPanel = go.GetComponent<AchievementNotificationPanel>();
 				TakeAchievementFromDisplayQueue();
 			}
@@ -125,7 +125,7 @@ namespace PhotonLink
 
 				SoundManager.Instance.PlaySFX(GameAudio.Instance.PP_Callback_box);
 
-				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementPlugPanel) as GameObject;
+				GameObject go = GameObject.Instantiate(GameUI.Instance.achievementPlugPanel);
 				_plugPanel = go.GetComponent<AchievementPlugPanel>();
 
 				_plugPanel.SetOnGoToPPButton(AchievementPlugGoButton);

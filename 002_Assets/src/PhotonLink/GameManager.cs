@@ -680,7 +680,7 @@ namespace PhotonLink
 		{
 			if (_fadeTransitionPanel == null)
 			{
-				GameObject fadeTransitionPanel = (GameObject) Instantiate(GameUI.Instance.fadeTransitionPanel);
+				GameObject fadeTransitionPanel = Instantiate(GameUI.Instance.fadeTransitionPanel);
 				_fadeTransitionPanel = fadeTransitionPanel.GetComponent<FadeTransitionPanel>();
 			}
 
@@ -719,7 +719,7 @@ namespace PhotonLink
 		{
 			if (_fadeTransitionPanel == null)
 			{
-				GameObject fadeTransitionPanel = (GameObject) Instantiate(GameUI.Instance.fadeTransitionPanel);
+				GameObject fadeTransitionPanel = Instantiate(GameUI.Instance.fadeTransitionPanel);
 				_fadeTransitionPanel = fadeTransitionPanel.GetComponent<FadeTransitionPanel>();
 			}
 

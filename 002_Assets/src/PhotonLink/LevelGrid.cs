@@ -170,7 +170,7 @@ namespace PhotonLink
                     var gridItemPrefabIndex = int.Parse(gridDataItem);
 
                     //create the grid tile
-                    GameObject go = (GameObject)Instantiate(GameAssetData.Instance.gridTile);
+                    GameObject go = Instantiate(GameAssetData.Instance.gridTile);
                     go.name = "tile" + i + j;
                     go.GetComponent<GridTile>().RowIndex = i;
                     go.GetComponent<GridTile>().ColIndex = j;
@@ -250,7 +250,7 @@ namespace PhotonLink
             //setup frame for grid
             if (GameManager.Instance.CurrentLevel.gridFrame != null)
             {
-                gridFrame = Instantiate(GameManager.Instance.CurrentLevel.gridFrame, GameManager.Instance.CurrentLevel.gridFrame.transform.position, Quaternion.identity) as GameObject;
+                gridFrame = Instantiate(GameManager.Instance.CurrentLevel.gridFrame, GameManager.Instance.CurrentLevel.gridFrame.transform.position, Quaternion.identity);
             }
 
             LinkSwitchesAndWalls();
@@ -271,7 +271,7 @@ namespace PhotonLink
             GameObject linesBase = null;
             if (GameManager.Instance.CurrentLevel.powerLines)
             {
-                linesBase = Instantiate(GameManager.Instance.CurrentLevel.powerLines) as GameObject;
+                linesBase = Instantiate(GameManager.Instance.CurrentLevel.powerLines);
                 linesBase.transform.parent = gridFrame.transform;
                 linesBase.transform.localPosition = Vector3.zero;
                 powerSourcesPresent = true;

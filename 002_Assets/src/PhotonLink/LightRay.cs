@@ -36,7 +36,7 @@ namespace PhotonLink
 
         void Awake()
         {
-            _photon = Instantiate(GameAssetData.Instance.photon) as GameObject;
+            _photon = Instantiate(GameAssetData.Instance.photon);
             _photon.transform.parent = this.transform;
             _photon.transform.localPosition = Vector3.zero;
             _photon.SetActive(false);

@@ -66,7 +66,7 @@ namespace PhotonLink.BeamBotStates
 				return;
 			}
 			_tutorialAnimationComplete = false;
-			_tutorial = (GameObject)Object.Instantiate(tutorialToLoad);
+			_tutorial = Object.Instantiate(tutorialToLoad);
 			_tutorial.transform.parent = BeamBot.Instance.tutorialHook.transform;
 			_tutorial.transform.localPosition = Vector3.zero;
 			_tutorial.transform.localEulerAngles = Vector3.zero;

@@ -47,7 +47,7 @@ namespace PhotonLink.BeamBotStates
 			// Only allow one of these things to be open at a time
 			if(_hintObject == null)
 			{
-				_hintObject = (GameObject)Object.Instantiate(GameUI.Instance.hintButton);
+				_hintObject = Object.Instantiate(GameUI.Instance.hintButton);
 				_hintObject.GetComponent<HintButton>().SetHintCallback(_onHintClickCallback);
 				_hintObject.transform.parent = BeamBot.Instance.hintHook.transform;
 				_hintObject.transform.localPosition = Vector3.zero;

@@ -240,7 +240,7 @@ namespace PhotonLink.States
                                 currentLightMod.DeActivate();
 
                                 // Spawn destroy effect
-                                GameObject effect = (GameObject)GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
+                                GameObject effect = GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
                                 effect.transform.position = currentLightMod.transform.position;
 
                                 // Destroy modifier
@@ -295,7 +295,7 @@ namespace PhotonLink.States
                 _selectedModifier.GetComponent<GridItem>().DeActivate();
 
                 // Spawn destroy effect
-                GameObject destroyEffect = (GameObject)GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
+                GameObject destroyEffect = GameObject.Instantiate(GameAssetData.Instance.destroyModifierEffect);
                 destroyEffect.transform.position = _selectedModifier.transform.position;
 
                 // Destroy modifier
@@ -419,7 +419,7 @@ namespace PhotonLink.States
 
         private void CreateGameRunningStateUIPanel()
         {
-            GameObject ui = (GameObject)GameObject.Instantiate(GameUI.Instance.gameRunningStatePanel);
+            GameObject ui = GameObject.Instantiate(GameUI.Instance.gameRunningStatePanel);
             _gameRunningStatePanel = ui.GetComponent<GameRunningStatePanel>();
 
             _gameRunningStatePanel.SetLevelSelectCallback(delegate { AchievementManager.Instance.TryShowAchievementPlug(LoadLevelSelect); });
@@ -429,7 +429,7 @@ namespace PhotonLink.States
         
         private void CreateModifierShelfUI()
         {
-            GameObject modifierUI = (GameObject)GameObject.Instantiate(GameUI.Instance.levelModifierUI);
+            GameObject modifierUI = GameObject.Instantiate(GameUI.Instance.levelModifierUI);
             _levelModifierUI = modifierUI.GetComponent<LevelModifierUI>();
 
             _levelModifierUI.SetMirrorCallback(OnModifierButton);
@@ -450,7 +450,7 @@ namespace PhotonLink.States
         
         private void CreateLevelTitlePanel()
         {
-            GameObject titlePanel = (GameObject)GameObject.Instantiate(GameUI.Instance.levelTitlePanel);
+            GameObject titlePanel = GameObject.Instantiate(GameUI.Instance.levelTitlePanel);
            _levelTitlePanel = titlePanel.GetComponent<LevelTitlePanel>();
         }
 
@@ -458,7 +458,7 @@ namespace PhotonLink.States
         {
             PhotonType defaultColor = _selectedModifier.GetComponent<LightFilter>().ColorType;
 
-            GameObject ui = (GameObject)GameObject.Instantiate(GameUI.Instance.lightFilterPanel);
+            GameObject ui = GameObject.Instantiate(GameUI.Instance.lightFilterPanel);
             _lightFilterPanel = ui.GetComponent<LightFilterPanel>();
 
             _lightFilterPanel.SetDefaultColor(_selectedModifier.GetComponent<LightFilter>().ColorType);
@@ -477,7 +477,7 @@ namespace PhotonLink.States
 
         private void CreateLightShifterPanel()
         {
-            GameObject ui = (GameObject)GameObject.Instantiate(GameUI.Instance.lightShifterPanel);
+            GameObject ui = GameObject.Instantiate(GameUI.Instance.lightShifterPanel);
             _lightShifterPanel = ui.GetComponent<LightShifterPanel>();
 
             LightShifter shifter = _selectedModifier.GetComponent<LightShifter>();
@@ -496,7 +496,7 @@ namespace PhotonLink.States
 
         private void CreateLevelCompletedPanel()
         {
-            GameObject ui = (GameObject)GameObject.Instantiate(GameUI.Instance.levelCompletePanel);
+            GameObject ui = GameObject.Instantiate(GameUI.Instance.levelCompletePanel);
             _levelCompletePanel = ui.GetComponent<LevelCompletedPanel>();
 
             _levelCompletePanel.SetDoneCallback(delegate { AchievementManager.Instance.TryShowAchievementPlug(OnNextLevelButtonClicked); });
@@ -519,7 +519,7 @@ namespace PhotonLink.States
             _draggingModifier = true;
             GUIUtility.hotControl = 0;
 
-            _selectedModifier = (GameObject)GameObject.Instantiate(_modifierModels[modifier]);
+            _selectedModifier = GameObject.Instantiate(_modifierModels[modifier]);
             _selectedModifier.GetComponent<Collider>().enabled = false;
 
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -749,7 +749,7 @@ namespace PhotonLink.States
             if (allHints == null || allHints.Length <= hid)
                 return;
 
-            GameObject arrow = (GameObject)GameObject.Instantiate(allHints[hid].GetModel());
+            GameObject arrow = GameObject.Instantiate(allHints[hid].GetModel());
             _currentHint[hid] = arrow.GetComponent<Hint>();
             _currentHint[hid].SetHintData(allHints[hid]);
 

@@ -25,7 +25,7 @@ namespace PhotonLink.States
 			
 			GameManager.Instance.FadeFromColor(null, PanelAnimationType.custom2);
 
-			GameObject gameTitlePanelObj = (GameObject) UnityEngine.Object.Instantiate(GameUI.Instance.gameTitlePanel);
+			GameObject gameTitlePanelObj = UnityEngine.Object.Instantiate(GameUI.Instance.gameTitlePanel);
 			_gameTitlePanel = gameTitlePanelObj.GetComponent<GameTitlePanel>();
 			_gameTitlePanel.SetStartCallback(delegate() {
 				//Log analytics

@@ -85,11 +85,11 @@ namespace PhotonLink.States
             {
                 LevelPack currentPack = GameAssetData.Instance.gameLevelData.packs[i];
 
-                GameObject packCluster = (GameObject)GameObject.Instantiate(GameUI.Instance.packCluster);
+                GameObject packCluster = GameObject.Instantiate(GameUI.Instance.packCluster);
                 _packClusters[i] = packCluster;
                 packCluster.name = "Pack Cluster " + i;
 
-                GameObject planet = (GameObject)GameObject.Instantiate(GameUI.Instance.packStar[i]);
+                GameObject planet = GameObject.Instantiate(GameUI.Instance.packStar[i]);
                 planet.transform.parent = packCluster.transform;
                 _packUIs[i] = planet.GetComponent<GamePackUI>();
                 _packUIs[i].SetPackInfo(GameAssetData.Instance.gameLevelData.packs[i]);
@@ -98,7 +98,7 @@ namespace PhotonLink.States
 
                 for (int li = 0; li < currentPack.levels.Length; li++)
                 {
-                    GameObject levelPlanet = (GameObject)GameObject.Instantiate(GameUI.Instance.levelPlanet);
+                    GameObject levelPlanet = GameObject.Instantiate(GameUI.Instance.levelPlanet);
                     levelPlanet.transform.eulerAngles = Vector3.zero;
                     levelPlanet.transform.parent = packCluster.transform;
                     levelPlanet.GetComponent<GameLevelUI>().SetLevelInfo(LevelOrganizer.Instance.GetLevelData(currentPack.levels[li].levelNumber), currentPack.packNumber);
@@ -651,7 +651,7 @@ namespace PhotonLink.States
         {
             if (_levelSelectStatePanel == null)
             {
-                GameObject levelSelectStatePanel = GameObject.Instantiate(GameUI.Instance.levelSelectStatePanel) as GameObject;
+                GameObject levelSelectStatePanel = GameObject.Instantiate(GameUI.Instance.levelSelectStatePanel);
                 _levelSelectStatePanel = levelSelectStatePanel.GetComponent<LevelSelectStatePanel>();
             }
         }
@@ -668,7 +668,7 @@ namespace PhotonLink.States
         {
             if (_levelSelectionPanel == null)
             {
-                GameObject levelSelectionPanel = GameObject.Instantiate(GameUI.Instance.levelSelectionPanel) as GameObject;
+                GameObject levelSelectionPanel = GameObject.Instantiate(GameUI.Instance.levelSelectionPanel);
                 _levelSelectionPanel = levelSelectionPanel.GetComponent<LevelSelectionPanel>();
                 _levelSelectionPanel.SetBackButtonCallback(delegate() { AchievementManager.Instance.TryShowAchievementPlug(OnLevelBackButton); } );
             }
@@ -685,7 +685,7 @@ namespace PhotonLink.States
         {
             if (_packSelectionPanel == null)
             {
-                GameObject packSelectionPanel = GameObject.Instantiate(GameUI.Instance.packSelectionPanel) as GameObject;
+                GameObject packSelectionPanel = GameObject.Instantiate(GameUI.Instance.packSelectionPanel);
                 _packSelectionPanel = packSelectionPanel.GetComponent<PackSelectionPanel>();
                 _packSelectionPanel.SetBackCallback(delegate() { AchievementManager.Instance.TryShowAchievementPlug(OnPackBackButton); });
             }
@@ -707,7 +707,7 @@ namespace PhotonLink.States
         {
             if (_packInformationPanel == null)
             {
-                GameObject packInformationPanel = GameObject.Instantiate(GameUI.Instance.packInfoPanel) as GameObject;
+                GameObject packInformationPanel = GameObject.Instantiate(GameUI.Instance.packInfoPanel);
                 _packInformationPanel = packInformationPanel.GetComponent<PackInformationPanel>();
             }
             else
@@ -900,7 +900,7 @@ namespace PhotonLink.States
             MoveToBeaconCamera();
             _packUIs[_currentClusterPack].PlayEndPackAnimation();
 
-            _endPackParticleCelebration = GameObject.Instantiate(GameUI.Instance.endPackParticleCelebration) as GameObject;
+            _endPackParticleCelebration = GameObject.Instantiate(GameUI.Instance.endPackParticleCelebration);
             _endPackParticleCelebration.transform.parent = _packUIs[_currentClusterPack].transform;
             _endPackParticleCelebration.transform.localPosition = Vector3.zero;
 

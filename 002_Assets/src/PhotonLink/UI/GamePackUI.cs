@@ -76,19 +76,19 @@ namespace PhotonLink.UI
 
             if(allLocked)
             {
-                beacon = (GameObject)Instantiate(beaconLocked);
+                beacon = Instantiate(beaconLocked);
             }
             else if (allCompleted)
             {
-                beacon = (GameObject)Instantiate(beaconFullPower);
+                beacon = Instantiate(beaconFullPower);
             }
             else if (someCompleted)
             {
-                beacon = (GameObject)Instantiate(beaconSomePower);
+                beacon = Instantiate(beaconSomePower);
             }
             else //all incomplete
             {
-                beacon = (GameObject)Instantiate(beaconNoPower);
+                beacon = Instantiate(beaconNoPower);
             }
 
             beacon.transform.parent = transform;
@@ -111,7 +111,7 @@ namespace PhotonLink.UI
                 if (ld.levelChallengeSet != null)
                 {
 
-                    GameObject levelMarker = (GameObject)Instantiate(GameUI.Instance.levelMarker);
+                    GameObject levelMarker = Instantiate(GameUI.Instance.levelMarker);
                     PhotonLinkLevelProgressData plpd = ProgressManager.Instance.progressData.GetProgressData(ld.levelNumber);
                     if (!plpd.unlocked)
                         levelMarker.GetComponent<Renderer>().material = GameUI.Instance.powerLocked;
